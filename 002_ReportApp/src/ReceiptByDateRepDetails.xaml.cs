@@ -1,0 +1,51 @@
+using ReportApp.Models;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ReportApp
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ReceiptByDateRepDetails : ContentPage
+	{
+		/// <summary>
+		/// Static, so it holds the most recently passed target, which the share handler reads.
+		/// </summary>
+		public static GoodsReportViewModel item { get; set; }
+		public ReceiptByDateRepDetails()
+		{
+			InitializeComponent();
+		}
+
+		public ReceiptByDateRepDetails(GoodsReportViewModel target)
+		{
+			BindingContext = target;
+			InitializeComponent();
+			item = target;
+		}
+
+		private void ShareDetails_Clicked(object sender, EventArgs e)
+		{
+			var shareClever = Plugin.Share.CrossShare.Current;
+			var shareCleverMsg = new Plugin.Share.Abstractions.ShareMessage();
+			shareCleverMsg.Title = "جزئیات تاریخ " + item.DispatchDate;
+			// Row and GoodsCode appear only in the shared text, and net weight precedes gross
+			// here, the reverse of the page.
+			shareCleverMsg.Text = "جزئیات گزارش خلاصه ورود کالا بر اساس تاریخ" +
+				"\nردیف:" + item.Row.ToString() +
+			"\nعنوان صاحب کالا:" + item.OwnerName +
+			"\nعنوان کالا: " + item.GoodsName +
+			"\nکد کالا: " + item.GoodsCode +
+			"\nتاریخ ورود: " + item.ReceiptDate +
+			"\nنوع کالا: " + item.GoodsTypeName +
+			"\nواحد: " + item.UnitName +
+			"\nمقدار: " + item.Quantity.ToString() +
+			"\nوزن خالص: " + item.FixedNetWeight.ToString() +" کیلوگرم" +
+			"\nوزن ناخالص: " + item.FixedGrossWeight.ToString() + " کیلوگرم";
+			// Only title and text are shared.
+			shareCleverMsg.Url = null;
+			shareClever.Share(shareCleverMsg);
+
+		}
+	}
+}
