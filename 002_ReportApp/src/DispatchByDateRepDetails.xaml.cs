@@ -1,4 +1,3 @@
-using ReportApp.Controls;
 using ReportApp.Models;
 using ReportApp.Services;
 using System;

@@ -1,5 +1,4 @@
 using ReportApp.Class;
-using ReportApp.Models.API;
 using ReportApp.Models.Services;
 using System;
 using System.Linq;

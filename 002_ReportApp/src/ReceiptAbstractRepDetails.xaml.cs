@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 using SM = Xamarin.Essentials.MainThread;
 
-using Res = ReportApp.Resources.Resources;
 
 using Plugin.Share;
 using Plugin.Share.Abstractions;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Bit.ViewModel.Implementations;
 using Newtonsoft.Json;
 using ReportApp.Class;
 using ReportApp.Models;
