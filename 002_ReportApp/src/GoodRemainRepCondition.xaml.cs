@@ -47,10 +47,10 @@ namespace ReportApp
             // whose GoodsId is null.
             var selectedGoodsName = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).FirstOrDefault();
             var selectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
-            // These ids are stored on DispatchKardexCondition, and OnAppearing reads them back
-            // from there to preselect the lists.
-            DispatchKardexCondition.SelectedGoods = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).Select(g => g.GoodsId).FirstOrDefault();
-            DispatchKardexCondition.SelectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).Select(o => o.OwnerId).FirstOrDefault();
+            // These ids are stored on GoodsModel, and OnAppearing reads them back from there to
+            // preselect the lists.
+            GoodsModel.SelectedGoods = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).Select(g => g.GoodsId).FirstOrDefault();
+            GoodsModel.SelectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).Select(o => o.OwnerId).FirstOrDefault();
             GoodsModel.SelectedTillDate = selectedTillDate;
             GoodsModel.GoodsId = selectedGoodsName?.GoodsId;
             GoodsRemainRep.GetData = true;
@@ -78,9 +78,7 @@ namespace ReportApp
             goodsSearch.Clear();
             goodsSearch.AddRange(Goods.Select(x => x.GoodsName).ToList());
             goodspicker.ItemsSource = goodsSearch;
-            // Branches on GoodsModel.SelectedGoods but reads the id from
-            // DispatchKardexCondition.SelectedGoods. goodsSearch[0] throws if no goods name
-            // matches.
+            // goodsSearch[0] throws if no goods name matches.
             if (GoodsModel.SelectedGoods == null)
             {
                 goodsSearch.Clear();
@@ -91,16 +89,14 @@ namespace ReportApp
             else
             {
                 goodsSearch.Clear();
-                goodsSearch.AddRange(Goods.Where(x => x.GoodsId == DispatchKardexCondition.SelectedGoods.Value).Select(x => x.GoodsName).ToList());
+                goodsSearch.AddRange(Goods.Where(x => x.GoodsId == GoodsModel.SelectedGoods.Value).Select(x => x.GoodsName).ToList());
                 goodspicker.ItemsSource = goodsSearch;
                 goodspicker.Text = goodsSearch[0];
             }
             ownerSearch.Clear();
             ownerSearch.AddRange(owners.Select(x => x.Name).ToList());
             ownerpicker.ItemsSource = ownerSearch;
-            // Same pattern as the goods list: the test uses GoodsModel.SelectedOwner, and the id
-            // comes from DispatchKardexCondition.SelectedOwner. An empty result makes
-            // ownerSearch[0] throw.
+            // Same pattern as the goods list: an empty result makes ownerSearch[0] throw.
             if (GoodsModel.SelectedOwner == null)
             {
                 ownerSearch.Clear();
@@ -110,7 +106,7 @@ namespace ReportApp
             else
             {
                 ownerSearch.Clear();
-                ownerSearch.AddRange(owners.Where(o => o.OwnerId == DispatchKardexCondition.SelectedOwner.Value).Select(o => o.Name));
+                ownerSearch.AddRange(owners.Where(o => o.OwnerId == GoodsModel.SelectedOwner.Value).Select(o => o.Name));
                 ownerpicker.Text = ownerSearch[0];
             }
             wait.IsRunning = false;

@@ -91,11 +91,13 @@ namespace ReportApp
                     {
                         userListMenu.IsVisible = true;
                         ownerListMenu.IsVisible = true;
+                        adminPanelMenu.IsVisible = true;
                     }
                     else
                     {
                         userListMenu.IsVisible = false;
                         ownerListMenu.IsVisible = false;
+                        adminPanelMenu.IsVisible = false;
                     }
                     await GetUserAccess();
                 }
@@ -438,6 +440,20 @@ namespace ReportApp
 
             ownerListMenu.Opacity = 1;
             Detail = new NavigationPage(new OwnerList());
+            IsPresented = false;
+        }
+
+        private async void AdminPanel_OnClicked(object sender, System.EventArgs e)
+        {
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                await DisplayAlert("خطا", ".عدم اتصال به اینترنت", "تایید");
+                return;
+            }
+            adminPanelMenu.Opacity = 0.5;
+
+            adminPanelMenu.Opacity = 1;
+            Detail = new NavigationPage(new AdminPanel());
             IsPresented = false;
         }
 

@@ -28,7 +28,7 @@ namespace ReportApp
 		{
 			var shareClever = Plugin.Share.CrossShare.Current;
 			var shareCleverMsg = new Plugin.Share.Abstractions.ShareMessage();
-			shareCleverMsg.Title = "جزئیات تاریخ " + item.DispatchDate;
+			shareCleverMsg.Title = "جزئیات تاریخ " + item.ReceiptDate;
 			// Row and GoodsCode appear only in the shared text, and net weight precedes gross
 			// here, the reverse of the page.
 			shareCleverMsg.Text = "جزئیات گزارش خلاصه ورود کالا بر اساس تاریخ" +
