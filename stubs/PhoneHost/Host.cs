@@ -16,7 +16,7 @@ using Xamarin.Forms.Internals;
 
 namespace PhoneHost
 {
-    public class Host
+    public class Host : IDisposable
     {
         static readonly TimeSpan Settle = TimeSpan.FromMilliseconds(150);
         /// <summary>A typed text is left to rest as a user stops typing, so search boxes that wait for a pause run.</summary>
@@ -48,6 +48,13 @@ namespace PhoneHost
                 App = new ReportApp.App();
                 App.SendStart();
             }, Settle);
+        }
+
+        /// <summary>Ends the app's loop, as the phone closes the app.</summary>
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            loop.Stop();
         }
 
         /// <summary>Runs one command as a finger would and returns what it printed and the screen after it.</summary>
@@ -176,23 +183,21 @@ namespace PhoneHost
                 ((IMenuItemController)item).Activate();
                 return;
             }
-            foreach (var root in Roots())
+            var tappable = Roots().SelectMany(Visible).Where(Tappable).ToList();
+            var element = tappable.FirstOrDefault(e => NameOf(e) == target || TextOf(e) == target)
+                ?? tappable.FirstOrDefault(e => TextOf(e).Contains(target));
+            if (element is Button button)
             {
-                var element = Visible(root).FirstOrDefault(e => Tappable(e) && (NameOf(e) == target || TextOf(e) == target))
-                    ?? Visible(root).FirstOrDefault(e => Tappable(e) && TextOf(e).Contains(target));
-                if (element is Button button)
-                {
-                    if (!button.IsEnabled)
-                        throw new HostException("the button is disabled: " + target);
-                    button.SendClicked();
-                    return;
-                }
-                if (element is View view)
-                {
-                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
-                        tap.SendTapped(view);
-                    return;
-                }
+                if (!button.IsEnabled)
+                    throw new HostException("the button is disabled: " + target);
+                button.SendClicked();
+                return;
+            }
+            if (element is View view)
+            {
+                foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    tap.SendTapped(view);
+                return;
             }
             throw new HostException("nothing to tap: " + target);
         }

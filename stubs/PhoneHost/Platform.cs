@@ -55,8 +55,12 @@ namespace PhoneHost
             }
         }
 
+        public void Stop() => queue.CompleteAdding();
+
         public override void Post(SendOrPostCallback d, object state)
         {
+            if (queue.IsAddingCompleted)
+                return;
             Interlocked.Increment(ref busy);
             queue.Add((d, state));
         }
