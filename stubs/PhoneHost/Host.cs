@@ -2,7 +2,6 @@
 // app on Xamarin.Forms' real core, gives it the phone's lifecycle and alerts, prints each screen as
 // text and takes a finger's commands, one a line.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

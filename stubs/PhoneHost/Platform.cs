@@ -25,7 +25,6 @@ namespace PhoneHost
         int operations, busy;
         public Thread Thread { get; }
         public Action AfterEachItem { get; set; }
-        public Exception Failure { get; private set; }
 
         public MainLoop()
         {
@@ -45,7 +44,6 @@ namespace PhoneHost
                 }
                 catch (Exception e)
                 {
-                    Failure = e;
                     Console.WriteLine("[crash] " + e);
                 }
                 finally

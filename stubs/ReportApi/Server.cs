@@ -120,7 +120,6 @@ namespace ReportApi
             try
             {
                 await Step("25");
-                await Step("50");
                 var fresh = Data.Load(dataPath);
                 await Step("75");
                 data = fresh;
