@@ -24,7 +24,6 @@ namespace PhoneHost
 
         readonly MainLoop loop = new MainLoop();
         readonly TextWriter realOut = Console.Out;
-        StringWriter output = new StringWriter();
         List<Page> shown = new List<Page>();
 
         public Application App { get; private set; }
@@ -92,7 +91,7 @@ namespace PhoneHost
 
         string Run(Action action, TimeSpan settle)
         {
-            output = new StringWriter();
+            var output = new StringWriter();
             Console.SetOut(output);
             try
             {
