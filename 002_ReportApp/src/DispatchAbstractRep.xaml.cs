@@ -69,8 +69,15 @@ namespace ReportApp
             Waiting(true);
             // Only the last loaded item's appearance fetches the next page, so scrolling inside
             // already loaded rows costs no request.
-            if (e.Item as GoodsReportViewModel == Items[Items.Count - 1])
-                await LoadItems();
+            try
+            {
+                if (e.Item as GoodsReportViewModel == Items[Items.Count - 1])
+                    await LoadItems();
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+            }
             Ending();
         }
 
@@ -96,6 +103,7 @@ namespace ReportApp
             {
                 wait.IsEnabled = true;
                 wait.IsRunning = true;
+                wait.IsVisible = true;
             }
             else
             {
@@ -125,14 +133,21 @@ namespace ReportApp
 
             Waiting(true);
             GC.Collect();
-            if (GetData)
+            try
             {
-                Items.Clear();
-                await LoadItems();
+                if (GetData)
+                {
+                    Items.Clear();
+                    await LoadItems();
 
-                await LoadSumery();
+                    await LoadSumery();
 
-                GetData = false;
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
 
             // Rebinds even when GetData is false, so returning from the details page keeps the

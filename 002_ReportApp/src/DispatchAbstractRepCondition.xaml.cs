@@ -60,16 +60,20 @@ namespace ReportApp
             DispatchAbstractCondition.SelectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).Select(o => o.OwnerId).FirstOrDefault();
             DispatchAbstractCondition.SelectedFromDate = fromDateText;
             DispatchAbstractCondition.SelectedTillDate = tillDateText;
-            // fromGoods and tillGoods are dereferenced without a null check, so an unmatched goods
-            // name throws here.
-            DispatchAbstractCondition.FromGoodsCode = fromGoods.GoodsCode;
-            DispatchAbstractCondition.TillGoodsCode = tillGoods.GoodsCode;
+            // An unmatched goods name leaves that end of the code range open, as the default
+            // range the page then shows.
+            DispatchAbstractCondition.FromGoodsCode = fromGoods?.GoodsCode;
+            DispatchAbstractCondition.TillGoodsCode = tillGoods?.GoodsCode;
             DispatchAbstractRep.GetData = true;
-            // OwnerId is only overwritten when a match exists; an unmatched owner keeps the
-            // previous OwnerId.
+            // An unmatched owner clears OwnerId, so the report covers every owner, as the page
+            // then shows.
             if (owner != null)
             {
                 DispatchAbstractCondition.OwnerId = owner.OwnerId;
+            }
+            else
+            {
+                DispatchAbstractCondition.OwnerId = null;
             }
             DispatchAbstractRep.page = 1;
             await Navigation.PopAsync();

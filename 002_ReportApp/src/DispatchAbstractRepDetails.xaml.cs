@@ -11,10 +11,9 @@ namespace ReportApp
     public partial class DispatchAbstractRepDetails : ContentPage
     {
         /// <summary>
-        /// Static, so it holds the target of the most recently constructed page; the share handler
-        /// reads this, not BindingContext.
+        /// This page's own target; the share handler reads this, not BindingContext.
         /// </summary>
-        public static GoodsReportViewModel item { get; set; }
+        public GoodsReportViewModel item { get; set; }
 
         /// <summary>
         /// Leaves item as an earlier page set it.

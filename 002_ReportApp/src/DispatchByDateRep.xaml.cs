@@ -61,9 +61,16 @@ namespace ReportApp
             var item = e.Item as GoodsReportViewModel;
             // Fetch the next page only when the last loaded row scrolls into view, so earlier rows
             // appearing again never trigger a load.
-            if (item == Items[Items.Count - 1])
+            try
             {
-                await LoadItems();
+                if (item == Items[Items.Count - 1])
+                {
+                    await LoadItems();
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             Ending();
         }
@@ -92,13 +99,20 @@ namespace ReportApp
 
             // The list is reloaded only when GetData is set; returning from a details page keeps
             // the loaded rows and page number.
-            if (GetData)
+            try
             {
-                Items.Clear();
-                await LoadItems();
-                await LoadSumery();
-                // Cleared only after both the rows and the totals have loaded.
-                GetData = false;
+                if (GetData)
+                {
+                    Items.Clear();
+                    await LoadItems();
+                    await LoadSumery();
+                    // Cleared only after both the rows and the totals have loaded.
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
 
             replist.ItemsSource = Items;
@@ -114,6 +128,7 @@ namespace ReportApp
             {
                 wait.IsEnabled = true;
                 wait.IsRunning = true;
+                wait.IsVisible = true;
             }
             else
             {

@@ -41,7 +41,7 @@ namespace ReportApp
             string fromDateConverted = Tools.GenPersianDateString(fromDate.SelectedDate);
             string tillDateConverted = Tools.GenPersianDateString(tillDate.SelectedDate);
             // Matching is by exact name after Tools.FixText. Text that names no product leaves
-            // fromGoods null, and reading GoodsCode from it further down throws.
+            // fromGoods null, and that end of the code range open.
             var fromGoods = goods.Where(g => g.GoodsName == Tools.FixText(fromgoodpicker.Text)).FirstOrDefault();
             var tillGoods = goods.Where(g => g.GoodsName == Tools.FixText(tillgoodpicker.Text)).FirstOrDefault();
             var owner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
@@ -54,15 +54,17 @@ namespace ReportApp
 
             DispatchByDateCondition.SelectedFromDate = fromDateConverted;
             DispatchByDateCondition.SelectedTillDate = tillDateConverted;
-            DispatchByDateCondition.FromGoodsCode = fromGoods.GoodsCode;
-            DispatchByDateCondition.TillGoodsCode = tillGoods.GoodsCode;
+            DispatchByDateCondition.FromGoodsCode = fromGoods?.GoodsCode;
+            DispatchByDateCondition.TillGoodsCode = tillGoods?.GoodsCode;
             // Set before OwnerId is written, but nothing is awaited in between, so the report sees
             // all the values together.
             DispatchByDateRep.GetData = true;
-            // When no owner matches the typed text, OwnerId keeps its earlier value, while
-            // SelectedOwner becomes the default for its type.
+            // When no owner matches the typed text, OwnerId is cleared like SelectedOwner, so the
+            // report covers every owner, as the page then shows.
             if (owner != null)
                 DispatchByDateCondition.OwnerId = owner.OwnerId;
+            else
+                DispatchByDateCondition.OwnerId = null;
 
             // A new filter always starts the report again at page one.
             DispatchByDateRep.page = 1;

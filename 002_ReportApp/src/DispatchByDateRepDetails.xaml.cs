@@ -11,10 +11,9 @@ namespace ReportApp
     public partial class DispatchByDateRepDetails : ContentPage
     {
         /// <summary>
-        /// Static, so it holds the target from the latest DispatchByDateRepDetails(target) call and
-        /// is shared by every instance of this page.
+        /// This page's own target, from its DispatchByDateRepDetails(target) call.
         /// </summary>
-        public static GoodsReportViewModel item { get; set; }
+        public GoodsReportViewModel item { get; set; }
 
         /// <summary>
         /// Sets neither BindingContext nor item.
@@ -31,7 +30,7 @@ namespace ReportApp
         }
 
         /// <summary>
-        /// Builds the shared text from the static item rather than this page's BindingContext.
+        /// Builds the shared text from item rather than this page's BindingContext.
         /// </summary>
         private void ShareDetails_Clicked(object sender, EventArgs e)
         {

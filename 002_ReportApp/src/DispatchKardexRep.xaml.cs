@@ -63,9 +63,16 @@ namespace ReportApp
 
             // Only the last item in the list triggers a fetch, so scrolling through earlier rows
             // never requests another page.
-            if ((e.Item as DispatchKardexViewModel) == Items[Items.Count - 1])
+            try
             {
-                await LoadItems();
+                if ((e.Item as DispatchKardexViewModel) == Items[Items.Count - 1])
+                {
+                    await LoadItems();
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
 
             Ending();
@@ -99,13 +106,20 @@ namespace ReportApp
 
             // The list and the totals are rebuilt only while GetData is true. It is cleared
             // afterwards, so returning from the details page keeps the rows already loaded.
-            if (GetData)
+            try
             {
-                Items.Clear();
-                await LoadItems();
-                await LoadSumery();
+                if (GetData)
+                {
+                    Items.Clear();
+                    await LoadItems();
+                    await LoadSumery();
 
-                GetData = false;
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
 
             replist.ItemsSource = Items;
@@ -130,6 +144,7 @@ namespace ReportApp
             {
                 wait.IsEnabled = true;
                 wait.IsRunning = true;
+                wait.IsVisible = true;
             }
             else
             {

@@ -45,7 +45,8 @@ namespace ReportApp
             var fromdatevalue = Tools.GenPersianDateString(fromDate.SelectedDate);
             var tilldatevalue = Tools.GenPersianDateString(tillDate.SelectedDate);
             // Both pickers are matched by exact name after FixText; text that matches no list
-            // entry leaves the selection null, and the report then runs unfiltered on that field.
+            // entry leaves the selection null. The report then runs on every goods, or on the
+            // first owner with an id, which is what the page shows next time.
             GoodsViewModel gslct = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).FirstOrDefault();
 
             var _ownrslct = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
@@ -57,11 +58,14 @@ namespace ReportApp
             DispatchKardexCondition.GoodsId = gslct?.GoodsId;
             DispatchKardexRep.GetData = true;
 
-            if (_ownrslct != null)
+            if (_ownrslct?.OwnerId != null)
             {
-                // OwnerId is written only when an owner matched, so a non-matching name keeps the
-                // OwnerId from an earlier submit, while GoodsId is always overwritten.
                 DispatchKardexCondition.OwnerId = _ownrslct.OwnerId.Value;
+            }
+            else
+            {
+                // The kardex needs an owner: with none named, the first one with an id.
+                DispatchKardexCondition.OwnerId = owners.First(o => o.OwnerId != null).OwnerId.Value;
             }
 
             // The report restarts at page one with GetData set, so it refetches under the new

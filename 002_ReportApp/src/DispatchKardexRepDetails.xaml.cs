@@ -11,10 +11,9 @@ namespace ReportApp
 	public partial class DispatchKardexRepDetails : ContentPage
 	{
 		/// <summary>
-		/// Static, so it holds the record from the most recently constructed page that was given a
-		/// target, not necessarily this page's own.
+		/// This page's own record, given to its constructor.
 		/// </summary>
-		public static DispatchKardexViewModel item { get; set; }
+		public DispatchKardexViewModel item { get; set; }
 		public DispatchKardexRepDetails()
 		{
 			InitializeComponent();
@@ -26,7 +25,7 @@ namespace ReportApp
 			InitializeComponent();
 		}
 		/// <summary>
-		/// Reads the static item rather than BindingContext, so item must already be set when the
+		/// Reads item rather than BindingContext, so item must already be set when the
 		/// button is clicked. Null string fields are concatenated as empty text.
 		/// </summary>
 		private void ShareDetails_Clicked(object sender, EventArgs e)

@@ -42,11 +42,18 @@ namespace ReportApp
             Progresss.Progress = 0;
 
             var apllist = await new ApplicationService().GetApplicationList();
-            // FirstOrDefault returns null when no application matches the cold-storage access
-            // class, so reading ApplicationId then throws.
-            int applId = apllist.Where(a => a.AccessClass.Trim() == "dss.base.usergroup.coldstorage").FirstOrDefault().ApplicationId;
+            // The list is null when the server gives none, and FirstOrDefault returns null when no
+            // application matches the cold-storage access class; then the error is shown.
+            int? applId = apllist?.Where(a => a.AccessClass.Trim() == "dss.base.usergroup.coldstorage").FirstOrDefault()?.ApplicationId;
+            if (applId == null)
+            {
+                lblMsg.Text = "خطا در انجام عملیات:";
+                btnGetDataNoew.IsEnabled = true;
+                Progresss.IsVisible = false;
+                return;
+            }
             // Not awaited; polling starts right after the request is sent.
-            service.GetCSDataFromRemot(applId);
+            service.GetCSDataFromRemot(applId.Value);
             var result = "";
             bool failed = false;
 
@@ -76,11 +83,11 @@ namespace ReportApp
                 // finishing.
                 if (Convert.ToInt32(result) == 100)
                 {
-                    System.Threading.Thread.Sleep(1000);
+                    await System.Threading.Tasks.Task.Delay(1000);
                 }
                 else
                 {
-                    System.Threading.Thread.Sleep(3000);
+                    await System.Threading.Tasks.Task.Delay(3000);
                 }
 
             }

@@ -54,10 +54,15 @@ namespace ReportApp
             GoodsModel.SelectedTillDate = selectedTillDate;
             GoodsModel.GoodsId = selectedGoodsName?.GoodsId;
             GoodsRemainRep.GetData = true;
-            // With no owner match, the previous GoodsModel.OwnerId is kept rather than cleared.
+            // With no owner match, GoodsModel.OwnerId is cleared, so the report covers every
+            // owner, as the page then shows.
             if (selectedOwner != null)
             {
                 GoodsModel.OwnerId = selectedOwner.OwnerId;
+            }
+            else
+            {
+                GoodsModel.OwnerId = null;
             }
             // Set before popping so the report reloads from its first page with the new filter.
             GoodsRemainRep.page = 1;

@@ -14,10 +14,10 @@ namespace ReportApp
     public partial class GoodsRemainDetails : ContentPage
     {
         /// <summary>
-        /// Static, so it holds the row from the most recently built page with a target; the
-        /// parameterless constructor leaves it unchanged, and sharing reads it.
+        /// This page's own row, given to its constructor; the parameterless constructor leaves it
+        /// unset, and sharing reads it.
         /// </summary>
-        public static GoodsReportViewModel item { get; set; }
+        public GoodsReportViewModel item { get; set; }
         public GoodsRemainDetails()
         {
             InitializeComponent();

@@ -59,9 +59,16 @@ namespace ReportApp
 			// comparison means an equal but different item will not. Waiting runs before this
 			// check, so every appearing row flips isLoading and the spinner even when nothing is
 			// fetched.
-			if ((object)(e.Item as GoodsReportViewModel) == (object)Items[Items.Count - 1])
+			try
 			{
-				await LoadItems();
+				if ((object)(e.Item as GoodsReportViewModel) == (object)Items[Items.Count - 1])
+				{
+					await LoadItems();
+				}
+			}
+			catch (Exception ex)
+			{
+				await DisplayAlert("خط", (ex.InnerException ?? ex).ToString(), "ok");
 			}
 			Ending();
 		}
@@ -90,6 +97,7 @@ namespace ReportApp
 			{
 				wait.IsEnabled = true;
 				wait.IsRunning = true;
+				wait.IsVisible = true;
 			}
 			else
 				UserDialogs.Instance.ShowLoading("لطفا صبر کنید");
@@ -145,6 +153,7 @@ namespace ReportApp
 			}
 			catch (Exception e)
 			{
+				Ending();
 				await DisplayAlert("خط", (e.InnerException ?? e).ToString(), "ok");
 			}
 		}

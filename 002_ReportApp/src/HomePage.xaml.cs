@@ -108,17 +108,25 @@ namespace ReportApp
 				img2.IsVisible = false;
 				wait2.IsRunning = true;
 
-				var date = await new ReceiptService().GetMaxMinDate();
-				var owners = await new OwnerService().GetOwners();
-				// Needs at least one owner with a non-null OwnerId, because the cast below takes
-				// its value.
-				var owner = owners.FirstOrDefault(x=>x.OwnerId != null);
+				try
+				{
+					var date = await new ReceiptService().GetMaxMinDate();
+					var owners = await new OwnerService().GetOwners();
+					// Needs at least one owner with a non-null OwnerId, because the cast below takes
+					// its value.
+					var owner = owners.FirstOrDefault(x=>x.OwnerId != null);
 				
 
-				ReceiptKardexCondition.SelectedFromDate = date.minDate;
-				ReceiptKardexCondition.SelectedTillDate = date.maxDate;
-				ReceiptKardexCondition.GoodsId = null;
-				ReceiptKardexCondition.OwnerId = (int) owner.OwnerId;
+					ReceiptKardexCondition.SelectedFromDate = date.minDate;
+					ReceiptKardexCondition.SelectedTillDate = date.maxDate;
+					ReceiptKardexCondition.GoodsId = null;
+					ReceiptKardexCondition.OwnerId = (int) owner.OwnerId;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack2, img2, wait2, error);
+					return;
+				}
 
 				// The static conditions and this flag are set before the report page is created
 				// and pushed.
@@ -152,15 +160,23 @@ namespace ReportApp
 				wait3.IsRunning = true;
 				stack3.Opacity = 0.5;
 				
-				var date = await new DispatchService().GetMaxMinDate();
-				var owners = await new OwnerService().GetOwners();
-				var owner = owners.FirstOrDefault(x=>x.OwnerId != null);
+				try
+				{
+					var date = await new DispatchService().GetMaxMinDate();
+					var owners = await new OwnerService().GetOwners();
+					var owner = owners.FirstOrDefault(x=>x.OwnerId != null);
 				
 
-				DispatchKardexCondition.SelectedFromDate = date.minDate;
-				DispatchKardexCondition.SelectedTillDate = date.maxDate;
-				DispatchKardexCondition.GoodsId = null;
-				DispatchKardexCondition.OwnerId = (int) owner.OwnerId;
+					DispatchKardexCondition.SelectedFromDate = date.minDate;
+					DispatchKardexCondition.SelectedTillDate = date.maxDate;
+					DispatchKardexCondition.GoodsId = null;
+					DispatchKardexCondition.OwnerId = (int) owner.OwnerId;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack3, img3, wait3, error);
+					return;
+				}
 
 				DispatchKardexRep.GetData = true;
 				
@@ -190,15 +206,23 @@ namespace ReportApp
 				stack8.Opacity = 0.5;
 				wait8.IsRunning = true;
 
-				var date = await new OrderService().GetMaxMinDate();
-				var owners = await new OwnerService().GetOwners();
-				// Needs at least one owner with a non-null OwnerId for the cast below.
-				var owner = owners.FirstOrDefault(x=>x.OwnerId != null);
+				try
+				{
+					var date = await new OrderService().GetMaxMinDate();
+					var owners = await new OwnerService().GetOwners();
+					// Needs at least one owner with a non-null OwnerId for the cast below.
+					var owner = owners.FirstOrDefault(x=>x.OwnerId != null);
 
 
-				// The order report gets only a till date and an owner, with no from date.
-				OrderModel.SelectedTillDate = date.maxDate;
-				OrderModel.OwnerId = (int) owner.OwnerId;
+					// The order report gets only a till date and an owner, with no from date.
+					OrderModel.SelectedTillDate = date.maxDate;
+					OrderModel.OwnerId = (int) owner.OwnerId;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack8, img8, wait8, error);
+					return;
+				}
 
 				OwnerPartyOrderRep.GetData = true;
 				
@@ -226,22 +250,30 @@ namespace ReportApp
 				wait5.IsRunning = true;
 				stack5.Opacity = 0.5;
 
-				// Date and goods-code ranges come from the same service instance, so both bounds
-				// describe dispatch data.
-				var dispatch = new DispatchService();
+				try
+				{
+					// Date and goods-code ranges come from the same service instance, so both bounds
+					// describe dispatch data.
+					var dispatch = new DispatchService();
 				
-				var date = await dispatch.GetMaxMinDate();
-				var codess = await dispatch.GetMaxMinGoodsCode();
+					var date = await dispatch.GetMaxMinDate();
+					var codess = await dispatch.GetMaxMinGoodsCode();
 
 				
 			
 
-				DispatchAbstractCondition.SelectedFromDate = date.minDate;
-				DispatchAbstractCondition.SelectedTillDate = date.maxDate;
-				DispatchAbstractCondition.FromGoodsCode = codess.minGoodsCode;
-				DispatchAbstractCondition.TillGoodsCode = codess.maxGoodsCode;
-				// A null OwnerId leaves the summary unfiltered by owner.
-				DispatchAbstractCondition.OwnerId = null;
+					DispatchAbstractCondition.SelectedFromDate = date.minDate;
+					DispatchAbstractCondition.SelectedTillDate = date.maxDate;
+					DispatchAbstractCondition.FromGoodsCode = codess.minGoodsCode;
+					DispatchAbstractCondition.TillGoodsCode = codess.maxGoodsCode;
+					// A null OwnerId leaves the summary unfiltered by owner.
+					DispatchAbstractCondition.OwnerId = null;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack5, img5, wait5, error);
+					return;
+				}
 
 				DispatchAbstractRep.GetData = true;
 				
@@ -269,18 +301,26 @@ namespace ReportApp
 				img4.IsVisible = false;
 				stack4.Opacity = 0.5;
 
-				var receipt = new ReceiptService();
+				try
+				{
+					var receipt = new ReceiptService();
 				
-				var date = await receipt.GetMaxMinDate();
-				var codess = await receipt.GetMaxMinGoodsCode();
+					var date = await receipt.GetMaxMinDate();
+					var codess = await receipt.GetMaxMinGoodsCode();
 
 
-				ReceiptAbstractCondition.SelectedFromDate = date.minDate;
-				ReceiptAbstractCondition.SelectedTillDate = date.maxDate;
-				ReceiptAbstractCondition.FromGoodsCode = codess.minGoodsCode;
-				ReceiptAbstractCondition.TillGoodsCode = codess.maxGoodsCode;
-				// A null OwnerId leaves the summary unfiltered by owner.
-				ReceiptAbstractCondition.OwnerId = null;
+					ReceiptAbstractCondition.SelectedFromDate = date.minDate;
+					ReceiptAbstractCondition.SelectedTillDate = date.maxDate;
+					ReceiptAbstractCondition.FromGoodsCode = codess.minGoodsCode;
+					ReceiptAbstractCondition.TillGoodsCode = codess.maxGoodsCode;
+					// A null OwnerId leaves the summary unfiltered by owner.
+					ReceiptAbstractCondition.OwnerId = null;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack4, img4, wait4, error);
+					return;
+				}
 
 				ReceiptAbstractRep.GetData = true;
 				
@@ -308,21 +348,29 @@ namespace ReportApp
 				wait6.IsRunning = true;
 				stack6.Opacity = 0.5;
 
-				var dispatch = new DispatchService();
+				try
+				{
+					var dispatch = new DispatchService();
 				
-				var date = await dispatch.GetMaxMinDate();
-				var codes = await dispatch.GetMaxMinGoodsCode();
+					var date = await dispatch.GetMaxMinDate();
+					var codes = await dispatch.GetMaxMinGoodsCode();
 
-				var owners = await new OwnerService().GetOwners();
-				var owner = owners.FirstOrDefault();
+					var owners = await new OwnerService().GetOwners();
+					var owner = owners.FirstOrDefault();
 
 
-				DispatchByDateCondition.SelectedFromDate = date.minDate;
-				DispatchByDateCondition.SelectedTillDate = date.maxDate;
-				DispatchByDateCondition.FromGoodsCode = codes.minGoodsCode;
-				DispatchByDateCondition.TillGoodsCode = codes.maxGoodsCode;
-				// A null OwnerId leaves the report unfiltered by owner.
-				DispatchByDateCondition.OwnerId = null;
+					DispatchByDateCondition.SelectedFromDate = date.minDate;
+					DispatchByDateCondition.SelectedTillDate = date.maxDate;
+					DispatchByDateCondition.FromGoodsCode = codes.minGoodsCode;
+					DispatchByDateCondition.TillGoodsCode = codes.maxGoodsCode;
+					// A null OwnerId leaves the report unfiltered by owner.
+					DispatchByDateCondition.OwnerId = null;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack6, img6, wait6, error);
+					return;
+				}
 
 				DispatchByDateRep.GetData = true;
 				
@@ -351,21 +399,29 @@ namespace ReportApp
 				wait7.IsRunning = true;
 				stack7.Opacity = 0.5;
 
-				var receipt = new ReceiptService();
+				try
+				{
+					var receipt = new ReceiptService();
 				
-				var date = await receipt.GetMaxMinDate();
-				var codes = await receipt.GetMaxMinGoodsCode();
+					var date = await receipt.GetMaxMinDate();
+					var codes = await receipt.GetMaxMinGoodsCode();
 
-				var owners = await new OwnerService().GetOwners();
-				var owner = owners.FirstOrDefault();
+					var owners = await new OwnerService().GetOwners();
+					var owner = owners.FirstOrDefault();
 
 
-				ReceiptByDateCondition.SelectedFromDate = date.minDate;
-				ReceiptByDateCondition.SelectedTillDate = date.maxDate;
-				ReceiptByDateCondition.FromGoodsCode = codes.minGoodsCode;
-				ReceiptByDateCondition.TillGoodsCode = codes.maxGoodsCode;
-				// A null OwnerId leaves the report unfiltered by owner.
-				ReceiptByDateCondition.OwnerId = null;
+					ReceiptByDateCondition.SelectedFromDate = date.minDate;
+					ReceiptByDateCondition.SelectedTillDate = date.maxDate;
+					ReceiptByDateCondition.FromGoodsCode = codes.minGoodsCode;
+					ReceiptByDateCondition.TillGoodsCode = codes.maxGoodsCode;
+					// A null OwnerId leaves the report unfiltered by owner.
+					ReceiptByDateCondition.OwnerId = null;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack7, img7, wait7, error);
+					return;
+				}
 
 				ReceiptByDateRep.GetData = true;
 				
@@ -392,14 +448,22 @@ namespace ReportApp
 				wait1.IsRunning = true;
 				stack1.Opacity = 0.5;
 
-				var date = await new GoodsService().GetMaxMinDate();
+				try
+				{
+					var date = await new GoodsService().GetMaxMinDate();
 			
 
-				// Stock on hand takes only a till date. Goods and owner are cleared so the report
-				// covers all of them.
-				GoodsModel.SelectedTillDate = date.maxDate;
-				GoodsModel.GoodsId = null;
-				GoodsModel.OwnerId = null;
+					// Stock on hand takes only a till date. Goods and owner are cleared so the report
+					// covers all of them.
+					GoodsModel.SelectedTillDate = date.maxDate;
+					GoodsModel.GoodsId = null;
+					GoodsModel.OwnerId = null;
+				}
+				catch (Exception error)
+				{
+					await TileFailed(stack1, img1, wait1, error);
+					return;
+				}
 
 				GoodsRemainRep.GetData = true;
 				
@@ -427,6 +491,18 @@ namespace ReportApp
 		}
 		
 		
+
+		/// <summary>
+		/// Gives a tile back after its report could not be opened, and says why.
+		/// </summary>
+		private async System.Threading.Tasks.Task TileFailed(View stack, View img, ActivityIndicator wait, Exception error)
+		{
+			IsDisabled = false;
+			stack.Opacity = 1;
+			wait.IsRunning = false;
+			img.IsVisible = true;
+			await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+		}
 
 		private void Waiting()
 		{

@@ -74,8 +74,10 @@ namespace ReportApp
                 var rest = await JsonMethods.GetAuthToken(BaseUrl, loginModel.Email, loginModel.Password);
                 if (rest.error != null)
                 {
-                    // Only these two error codes get a message; any other error string leaves the
-                    // user with no alert once loading hides.
+                    // The loading is hidden first, so it does not cover the alert. Only these two
+                    // error codes get a message; any other error string leaves the user with no
+                    // alert.
+                    Ending();
                     if (rest.error.Contains("invalid_grant"))
                     {
                         await DisplayAlert("خطا", "آدرس ایمیل یا کلمه عبور اشتباه است.", "تایید");
@@ -101,10 +103,11 @@ namespace ReportApp
             }
             catch (Exception error)
             {
+                Ending();
                 await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             // Runs after both the success and failure paths, because every exception is caught
-            // above; if the catch rethrew, the loading dialog would stay on screen.
+            // above; the failure paths have hidden the loading already, before their alert.
             Ending();
 
         }

@@ -2,6 +2,7 @@ using Acr.UserDialogs;
 using Plugin.Connectivity;
 using ReportApp.Models;
 using ReportApp.Services;
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -122,11 +123,13 @@ namespace ReportApp
         /// <summary>
         /// Each menu item is shown only if its access code is granted. Codes map to items as 6 to
         /// stack1, 0 to 2, 1 to 3, 2 to 4, 3 to 5, 4 to 6, 5 to 7 and 7 to 8, which is not in
-        /// numeric order. Items are never hidden here, so rights removed while the app runs stay
-        /// visible.
+        /// numeric order. Every item is hidden first, so the rights of a user who signed out do not
+        /// stay with the next one.
         /// </summary>
         private async Task GetUserAccess()
         {
+            stack1.IsVisible = stack2.IsVisible = stack3.IsVisible = stack4.IsVisible = false;
+            stack5.IsVisible = stack6.IsVisible = stack7.IsVisible = stack8.IsVisible = false;
             if (await AccountService.CheckUserAccess(6))
             {
                 stack1.IsEnabled = true;
@@ -199,22 +202,31 @@ namespace ReportApp
                 await DisplayAlert("خطا", ".عدم اتصال به اینترنت", "تایید");
                 return;
             }
-            // Opacity dims the tapped item while the defaults are fetched; if a call throws, it
-            // stays at 0.5.
+            // Opacity dims the tapped item while the defaults are fetched; if a call throws, the
+            // item is restored and the error shown.
             stack2.Opacity = 0.5;
-            var dates = await new ReceiptService().GetMaxMinDate();
-            // The first owner with a non-null id becomes the default. If there is none,
-            // FirstOrDefault returns null and the dereference below throws.
-            var owner = (await new OwnerService().GetOwners()).FirstOrDefault(x => x.OwnerId != null);
+            try
+            {
+                var dates = await new ReceiptService().GetMaxMinDate();
+                // The first owner with a non-null id becomes the default. If there is none,
+                // FirstOrDefault returns null and the dereference below throws to the alert.
+                var owner = (await new OwnerService().GetOwners()).FirstOrDefault(x => x.OwnerId != null);
 
-            // The report reads these static condition fields and the GetData flag when it is
-            // built, so they must be set before the new page is created.
-            ReceiptKardexCondition.SelectedFromDate = dates.minDate;
-            ReceiptKardexCondition.SelectedTillDate = dates.maxDate;
-            // A null GoodsId means no single item is chosen, so the kardex opens across all goods
-            // for the owner.
-            ReceiptKardexCondition.GoodsId = null;
-            ReceiptKardexCondition.OwnerId = owner.OwnerId.Value;
+                // The report reads these static condition fields and the GetData flag when it is
+                // built, so they must be set before the new page is created.
+                ReceiptKardexCondition.SelectedFromDate = dates.minDate;
+                ReceiptKardexCondition.SelectedTillDate = dates.maxDate;
+                // A null GoodsId means no single item is chosen, so the kardex opens across all goods
+                // for the owner.
+                ReceiptKardexCondition.GoodsId = null;
+                ReceiptKardexCondition.OwnerId = owner.OwnerId.Value;
+            }
+            catch (Exception error)
+            {
+                stack2.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             ReceiptKardexRep.GetData = true;
             stack2.Opacity = 1;
             Detail = new NavigationPage(new ReceiptKardexRep());
@@ -230,13 +242,22 @@ namespace ReportApp
                 return;
             }
             stack3.Opacity = 0.5;
-            var dates = await new Models.Services.DispatchService().GetMaxMinDate();
-            var owner = (await new OwnerService().GetOwners()).FirstOrDefault(x=> x.OwnerId != null);
+            try
+            {
+                var dates = await new Models.Services.DispatchService().GetMaxMinDate();
+                var owner = (await new OwnerService().GetOwners()).FirstOrDefault(x=> x.OwnerId != null);
 
-            DispatchKardexCondition.SelectedFromDate = dates.minDate;
-            DispatchKardexCondition.SelectedTillDate = dates.maxDate;
-            DispatchKardexCondition.GoodsId = null;
-            DispatchKardexCondition.OwnerId = owner.OwnerId.Value;
+                DispatchKardexCondition.SelectedFromDate = dates.minDate;
+                DispatchKardexCondition.SelectedTillDate = dates.maxDate;
+                DispatchKardexCondition.GoodsId = null;
+                DispatchKardexCondition.OwnerId = owner.OwnerId.Value;
+            }
+            catch (Exception error)
+            {
+                stack3.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             DispatchKardexRep.GetData = true;
             stack3.Opacity = 1;
             Detail = new NavigationPage(new DispatchKardexRep());
@@ -252,14 +273,23 @@ namespace ReportApp
                 return;
             }
             stack1.Opacity = 0.5;
-            var dates = await new GoodsService().GetMaxMinDate();
-            // The owner list is fetched but not used; this report opens with OwnerId null and only
-            // a till date.
-            var owners = await new OwnerService().GetOwners();
+            try
+            {
+                var dates = await new GoodsService().GetMaxMinDate();
+                // The owner list is fetched but not used; this report opens with OwnerId null and only
+                // a till date.
+                var owners = await new OwnerService().GetOwners();
 
-            GoodsModel.SelectedTillDate = dates.maxDate;
-            GoodsModel.GoodsId = null;
-            GoodsModel.OwnerId = null;
+                GoodsModel.SelectedTillDate = dates.maxDate;
+                GoodsModel.GoodsId = null;
+                GoodsModel.OwnerId = null;
+            }
+            catch (Exception error)
+            {
+                stack1.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             GoodsRemainRep.GetData = true;
             stack1.Opacity = 1;
             Detail = new NavigationPage(new GoodsRemainRep());
@@ -276,12 +306,21 @@ namespace ReportApp
                 return;
             }
             stack8.Opacity = 0.5;
-            var dateResult = await new Models.Services.OrderService().GetMaxMinDate();
-            var owner = (await new OwnerService().GetOwners()).FirstOrDefault(x => x.OwnerId != null);
-            // Only the till date is set for this report; the min date from the same call is
-            // ignored.
-            OrderModel.SelectedTillDate = dateResult.maxDate;
-            OrderModel.OwnerId = owner.OwnerId.Value;
+            try
+            {
+                var dateResult = await new Models.Services.OrderService().GetMaxMinDate();
+                var owner = (await new OwnerService().GetOwners()).FirstOrDefault(x => x.OwnerId != null);
+                // Only the till date is set for this report; the min date from the same call is
+                // ignored.
+                OrderModel.SelectedTillDate = dateResult.maxDate;
+                OrderModel.OwnerId = owner.OwnerId.Value;
+            }
+            catch (Exception error)
+            {
+                stack8.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             OwnerPartyOrderRep.GetData = true;
             stack8.Opacity = 1;
             Detail = new NavigationPage(new OwnerPartyOrderRep());
@@ -297,18 +336,27 @@ namespace ReportApp
                 return;
             }
             stack5.Opacity = 0.5;
-            var service = new Models.Services.DispatchService();
-            var date = await service.GetMaxMinDate();
-            // Goods code bounds are fetched so the summary covers every code from the lowest to
-            // the highest by default.
-            var code = await service.GetMaxMinGoodsCode();
-            DispatchAbstractCondition.SelectedFromDate = date.minDate;
-            DispatchAbstractCondition.SelectedTillDate = date.maxDate;
-            DispatchAbstractCondition.FromGoodsCode = code.minGoodsCode;
-            DispatchAbstractCondition.TillGoodsCode = code.maxGoodsCode;
-            // Summary reports open with no owner filter, unlike the kardex reports, which need a
-            // specific owner.
-            DispatchAbstractCondition.OwnerId = null;
+            try
+            {
+                var service = new Models.Services.DispatchService();
+                var date = await service.GetMaxMinDate();
+                // Goods code bounds are fetched so the summary covers every code from the lowest to
+                // the highest by default.
+                var code = await service.GetMaxMinGoodsCode();
+                DispatchAbstractCondition.SelectedFromDate = date.minDate;
+                DispatchAbstractCondition.SelectedTillDate = date.maxDate;
+                DispatchAbstractCondition.FromGoodsCode = code.minGoodsCode;
+                DispatchAbstractCondition.TillGoodsCode = code.maxGoodsCode;
+                // Summary reports open with no owner filter, unlike the kardex reports, which need a
+                // specific owner.
+                DispatchAbstractCondition.OwnerId = null;
+            }
+            catch (Exception error)
+            {
+                stack5.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             DispatchAbstractRep.GetData = true;
             stack5.Opacity=1;
             Detail = new NavigationPage(new DispatchAbstractRep());
@@ -323,14 +371,23 @@ namespace ReportApp
                 return;
             }
             stack4.Opacity = 0.5;
-            var service = new Services.ReceiptService();
-            var date = await service.GetMaxMinDate();
-            var code = await service.GetMaxMinGoodsCode();
-            ReceiptAbstractCondition.SelectedFromDate = date.minDate;
-            ReceiptAbstractCondition.SelectedTillDate = date.maxDate;
-            ReceiptAbstractCondition.FromGoodsCode = code.minGoodsCode;
-            ReceiptAbstractCondition.TillGoodsCode = code.maxGoodsCode;
-            ReceiptAbstractCondition.OwnerId = null;
+            try
+            {
+                var service = new Services.ReceiptService();
+                var date = await service.GetMaxMinDate();
+                var code = await service.GetMaxMinGoodsCode();
+                ReceiptAbstractCondition.SelectedFromDate = date.minDate;
+                ReceiptAbstractCondition.SelectedTillDate = date.maxDate;
+                ReceiptAbstractCondition.FromGoodsCode = code.minGoodsCode;
+                ReceiptAbstractCondition.TillGoodsCode = code.maxGoodsCode;
+                ReceiptAbstractCondition.OwnerId = null;
+            }
+            catch (Exception error)
+            {
+                stack4.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             ReceiptAbstractRep.GetData = true;
             stack4.Opacity=1;
             Detail = new NavigationPage(new ReceiptAbstractRep());
@@ -346,18 +403,27 @@ namespace ReportApp
                 return;
             }
             stack7.Opacity = 0.5;
-            var service = new Models.Services.DispatchService();
-            var date = await service.GetMaxMinDate();
-            var codes = await service.GetMaxMinGoodsCode();
-            var owners =await new OwnerService().GetOwners();
-            // The first owner is fetched but never applied; OwnerId is still set to null below.
-            var owner = owners.FirstOrDefault();
+            try
+            {
+                var service = new Models.Services.DispatchService();
+                var date = await service.GetMaxMinDate();
+                var codes = await service.GetMaxMinGoodsCode();
+                var owners =await new OwnerService().GetOwners();
+                // The first owner is fetched but never applied; OwnerId is still set to null below.
+                var owner = owners.FirstOrDefault();
 
-            DispatchByDateCondition.SelectedFromDate = date.minDate;
-            DispatchByDateCondition.SelectedTillDate = date.maxDate;
-            DispatchByDateCondition.FromGoodsCode = codes.minGoodsCode;
-            DispatchByDateCondition.TillGoodsCode = codes.maxGoodsCode;
-            DispatchByDateCondition.OwnerId = null;
+                DispatchByDateCondition.SelectedFromDate = date.minDate;
+                DispatchByDateCondition.SelectedTillDate = date.maxDate;
+                DispatchByDateCondition.FromGoodsCode = codes.minGoodsCode;
+                DispatchByDateCondition.TillGoodsCode = codes.maxGoodsCode;
+                DispatchByDateCondition.OwnerId = null;
+            }
+            catch (Exception error)
+            {
+                stack7.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             DispatchByDateRep.GetData = true;
             stack7.Opacity = 1;
             Detail = new NavigationPage(new DispatchByDateRep());
@@ -372,18 +438,27 @@ namespace ReportApp
                 return;
             }
             stack6.Opacity = 0.5;
-            var service = new Services.ReceiptService();
-            var date = await service.GetMaxMinDate();
-            var codes = await service.GetMaxMinGoodsCode();
-            var owners =await new OwnerService().GetOwners();
-            var owner = owners.FirstOrDefault();
+            try
+            {
+                var service = new Services.ReceiptService();
+                var date = await service.GetMaxMinDate();
+                var codes = await service.GetMaxMinGoodsCode();
+                var owners =await new OwnerService().GetOwners();
+                var owner = owners.FirstOrDefault();
 
 
-            ReceiptByDateCondition.SelectedFromDate = date.minDate;
-            ReceiptByDateCondition.SelectedTillDate = date.maxDate;
-            ReceiptByDateCondition.FromGoodsCode = codes.minGoodsCode;
-            ReceiptByDateCondition.TillGoodsCode = codes.maxGoodsCode;
-            ReceiptByDateCondition.OwnerId = null;
+                ReceiptByDateCondition.SelectedFromDate = date.minDate;
+                ReceiptByDateCondition.SelectedTillDate = date.maxDate;
+                ReceiptByDateCondition.FromGoodsCode = codes.minGoodsCode;
+                ReceiptByDateCondition.TillGoodsCode = codes.maxGoodsCode;
+                ReceiptByDateCondition.OwnerId = null;
+            }
+            catch (Exception error)
+            {
+                stack6.Opacity = 1;
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
+                return;
+            }
             ReceiptByDateRep.GetData = true;
             stack6.Opacity = 1;
             Detail = new NavigationPage(new ReceiptByDateRep());
@@ -401,6 +476,9 @@ namespace ReportApp
             AccountService.DeleteToken();
             AccountService.Token = "";
             Username = "";
+            // The admin menus go with the admin; they are decided again when the app starts.
+            ownerListMenu.IsVisible = false;
+            adminPanelMenu.IsVisible = false;
             // A fresh HomePage is made for the login page, while Detail still holds the previous
             // one.
             homepage = new HomePage(); 

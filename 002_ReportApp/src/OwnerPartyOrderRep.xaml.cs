@@ -50,9 +50,16 @@ namespace ReportApp
             Waiting(true);
 
             var items = e.Item as OwnerPartyOrderGoodsRemainViewModel;
-            if (items == Items[Items.Count - 1])
+            try
             {
-                await LoadItems();
+                if (items == Items[Items.Count - 1])
+                {
+                    await LoadItems();
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
 
             Ending();
@@ -67,6 +74,7 @@ namespace ReportApp
             {
                 wait.IsEnabled = true;
                 wait.IsRunning = true;
+                wait.IsVisible = true;
 
             }
             else
@@ -126,12 +134,19 @@ namespace ReportApp
             Waiting(true);
             // GetData is static so another page can request a fresh load; when set, the list is
             // cleared and page 1 plus the totals are reloaded before the flag is reset.
-            if (GetData)
+            try
             {
-                Items.Clear();
-                await LoadItems();
-                await LoadSumery();
-                GetData = false;
+                if (GetData)
+                {
+                    Items.Clear();
+                    await LoadItems();
+                    await LoadSumery();
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             replist.ItemsSource = Items;
             Ending();

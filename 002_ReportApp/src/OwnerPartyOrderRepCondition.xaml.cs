@@ -43,12 +43,15 @@ namespace ReportApp
 
             var o = owners.Where(x => x.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
             // Looked up by exact name after FixText, so a partly typed or unmatched name leaves
-            // SelectedOwner null and OwnerId unchanged.
+            // SelectedOwner null, and OwnerId the first owner with an id, which the page then
+            // shows.
             OrderModel.SelectedOwner = owners.Where(x => x.Name == Tools.FixText(ownerpicker.Text)).Select(x => x.OwnerId).FirstOrDefault();
             OrderModel.SelectedTillDate = departto;
             OwnerPartyOrderRep.GetData = true;
-            if (o != null)
+            if (o?.OwnerId != null)
                 OrderModel.OwnerId = o.OwnerId.Value;
+            else
+                OrderModel.OwnerId = owners.First(x => x.OwnerId != null).OwnerId.Value;
 
             OwnerPartyOrderRep.page = 1;
             await Navigation.PopAsync();

@@ -15,10 +15,9 @@ namespace ReportApp
     public partial class OwnerPartyOrderRepDetails : ContentPage
     {
         /// <summary>
-        /// Static, so every page instance shares it; the share button reads whichever target the
-        /// most recent constructor with a target stored.
+        /// This page's own target; the share button reads it.
         /// </summary>
-        public static OwnerPartyOrderGoodsRemainViewModel item { get; set; }
+        public OwnerPartyOrderGoodsRemainViewModel item { get; set; }
         /// <summary>
         /// Leaves item untouched, so sharing from a page built this way uses an earlier page's row,
         /// or null if none was ever set.

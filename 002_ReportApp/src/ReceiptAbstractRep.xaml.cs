@@ -61,9 +61,16 @@ namespace ReportApp
 
             // Only the last row's appearance triggers the next page. The check compares
             // references, so it needs the row object itself, not an equal copy.
-            if ((object)(e.Item as GoodsReportViewModel) == (object)Items[Items.Count - 1])
+            try
             {
-                await LoadItems();
+                if ((object)(e.Item as GoodsReportViewModel) == (object)Items[Items.Count - 1])
+                {
+                    await LoadItems();
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             Ending();
         }
@@ -87,14 +94,21 @@ namespace ReportApp
         {
             System.GC.Collect();
             Waiting(true);
-            if (GetData)
+            try
             {
-                Items.Clear();
-                await LoadItems();
-                await LoadSumery();
-                // The flag is cleared only after both loads finish. Coming back from details or
-                // filter then keeps the loaded rows unless GetData is set again.
-                GetData = false;
+                if (GetData)
+                {
+                    Items.Clear();
+                    await LoadItems();
+                    await LoadSumery();
+                    // The flag is cleared only after both loads finish. Coming back from details or
+                    // filter then keeps the loaded rows unless GetData is set again.
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             replist.ItemsSource = Items;
             Ending();
@@ -125,6 +139,7 @@ namespace ReportApp
             {
                 this.wait.IsEnabled = true;
                 this.wait.IsRunning = true;
+                this.wait.IsVisible = true;
             }
             else
             {

@@ -48,7 +48,8 @@ namespace ReportApp
             string tdate = Tools.GenPersianDateString(tillDate.SelectedDate);
 
             // Matches on the exact name after Tools.FixText, so the text in the box must equal a
-            // full name from the list. A partial entry yields null here.
+            // full name from the list. A partial entry yields null here, which leaves that end of
+            // the code range open.
             GoodsViewModel fromgood = goods.Where(g => g.GoodsName == Tools.FixText(fromgoodpicker.Text)).FirstOrDefault();
             GoodsViewModel tillgood = goods.Where(g => g.GoodsName == Tools.FixText(tillgoodpicker.Text)).FirstOrDefault();
             OwnerViewModel owner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
@@ -65,15 +66,18 @@ namespace ReportApp
             ReceiptAbstractCondition.SelectedFromDate = fdate;
             ReceiptAbstractCondition.SelectedTillDate = tdate;
 
-            ReceiptAbstractCondition.FromGoodsCode = fromgood.GoodsCode;
-            ReceiptAbstractCondition.TillGoodsCode = tillgood.GoodsCode;
+            ReceiptAbstractCondition.FromGoodsCode = fromgood?.GoodsCode;
+            ReceiptAbstractCondition.TillGoodsCode = tillgood?.GoodsCode;
 
             // The report reads GetData and page when it reappears. Setting page to 1 makes it
             // reload from its first page under the new conditions.
             ReceiptAbstractRep.GetData = true;
-            // OwnerId keeps its previous value when the typed name matches no owner.
+            // OwnerId is cleared when the typed name matches no owner, so the report covers every
+            // owner, as the page then shows.
             if (owner != null)
                 ReceiptAbstractCondition.OwnerId = owner.OwnerId;
+            else
+                ReceiptAbstractCondition.OwnerId = null;
             ReceiptAbstractRep.page = 1;
             await Navigation.PopAsync();
         }

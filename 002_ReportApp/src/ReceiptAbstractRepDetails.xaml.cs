@@ -17,10 +17,9 @@ using ReportApp.Models;
     public partial class ReceiptAbstractRepDetails : ContentPage
     {
         /// <summary>
-        /// Static, so every page instance shares it; the share button reads this rather than
-        /// BindingContext, so it holds the most recently passed target.
+        /// This page's own target; the share button reads this rather than BindingContext.
         /// </summary>
-        public static GoodsReportViewModel item { get; set; }
+        public GoodsReportViewModel item { get; set; }
 
         /// <summary>
         /// Leaves BindingContext unset and item as whatever an earlier page stored.

@@ -63,9 +63,16 @@ namespace ReportApp
             }
             Waiting(true);
             // Fetches the next page only when the last loaded row scrolls into view.
-            if (e.Item as GoodsReportViewModel == this.Items[this.Items.Count - 1])
+            try
             {
-                    await LoadItems();
+                if (e.Item as GoodsReportViewModel == this.Items[this.Items.Count - 1])
+                {
+                        await LoadItems();
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             Ending();
         }
@@ -91,14 +98,21 @@ namespace ReportApp
         {
             GC.Collect();
             Waiting(true);
-            if (GetData)
+            try
             {
-                // Clearing here without resetting page means the reload continues from the current
-                // page number.
-                Items.Clear();
-                await LoadItems();
-                await LoadSumery();
-                GetData = false;
+                if (GetData)
+                {
+                    // Clearing here without resetting page means the reload continues from the current
+                    // page number.
+                    Items.Clear();
+                    await LoadItems();
+                    await LoadSumery();
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             this.replist.ItemsSource = this.Items;
             Ending();
@@ -128,6 +142,7 @@ namespace ReportApp
             {
                 wait.IsEnabled = true;
                 wait.IsRunning = true;
+                wait.IsVisible = true;
             }
             else
                 UserDialogs.Instance.ShowLoading("لطفا صبر کنید");

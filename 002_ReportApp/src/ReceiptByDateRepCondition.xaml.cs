@@ -67,17 +67,19 @@ namespace ReportApp
             ReceiptByDateCondition.SelectedFromDate = fd;
             ReceiptByDateCondition.SelectedTillDate = td;
             // good1 and good2 come from the same name match as the ids above, so an unmatched or
-            // edited name leaves them null and dereferencing GoodsCode throws here.
-            ReceiptByDateCondition.FromGoodsCode = good1.GoodsCode;
-            ReceiptByDateCondition.TillGoodsCode = good2.GoodsCode;
+            // edited name leaves them null and that end of the code range open.
+            ReceiptByDateCondition.FromGoodsCode = good1?.GoodsCode;
+            ReceiptByDateCondition.TillGoodsCode = good2?.GoodsCode;
             // GetData and page = 1 make the report page reload from its first page once this page
             // is popped.
             ReceiptByDateRep.GetData = true;
 
-            // Unlike the goods codes, OwnerId is left unchanged when no owner name matches, so a
-            // previous choice stays in ReceiptByDateCondition.
+            // OwnerId is cleared when no owner name matches, so the report covers every owner, as
+            // the page then shows.
             if (own != null)
                 ReceiptByDateCondition.OwnerId = own.OwnerId;
+            else
+                ReceiptByDateCondition.OwnerId = null;
 
             ReceiptByDateRep.page = 1;
             await Navigation.PopAsync();

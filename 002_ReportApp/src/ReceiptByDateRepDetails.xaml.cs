@@ -9,9 +9,9 @@ namespace ReportApp
 	public partial class ReceiptByDateRepDetails : ContentPage
 	{
 		/// <summary>
-		/// Static, so it holds the most recently passed target, which the share handler reads.
+		/// This page's own target, which the share handler reads.
 		/// </summary>
-		public static GoodsReportViewModel item { get; set; }
+		public GoodsReportViewModel item { get; set; }
 		public ReceiptByDateRepDetails()
 		{
 			InitializeComponent();

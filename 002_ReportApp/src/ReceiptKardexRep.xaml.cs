@@ -59,9 +59,16 @@ namespace ReportApp
             Waiting(true);
             // Only the last row in the collection triggers a fetch, so each page is requested
             // once, when the user scrolls to the bottom.
-            if (e.Item as ReceipKardexViewModel == Items[Items.Count - 1])
+            try
             {
-                await LoadItems();
+                if (e.Item as ReceipKardexViewModel == Items[Items.Count - 1])
+                {
+                    await LoadItems();
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
            
             Ending();
@@ -91,12 +98,19 @@ namespace ReportApp
 
             // Reloads only when GetData is set, then clears it, so coming back from a details page
             // keeps the rows already loaded.
-            if (GetData)
+            try
             {
-                Items.Clear();
-               await  LoadItems();
-                await LoadSumery();
-                GetData = false;
+                if (GetData)
+                {
+                    Items.Clear();
+                   await  LoadItems();
+                    await LoadSumery();
+                    GetData = false;
+                }
+            }
+            catch (Exception error)
+            {
+                await DisplayAlert("خطا", "خطا در برقراری ارتباط با سرور!" + error.Message, "تایید");
             }
             replist.ItemsSource = Items;
 
@@ -122,6 +136,7 @@ namespace ReportApp
             {
                 wait.IsEnabled = true;
                 wait.IsRunning = true;
+                wait.IsVisible = true;
             }
             else
             {

@@ -54,11 +54,15 @@ namespace ReportApp
             // The report reads GetData and page when it reappears; page 1 makes the reload start
             // from the beginning.
             ReceiptKardexRep.GetData = true;
-            // OwnerId keeps its earlier value when the typed owner is not found, while GoodsId is
-            // overwritten with null.
-            if (SelectedOwner != null)
+            // The kardex needs an owner: when the typed owner has no id or is not found, the first
+            // one with an id, which is what the page shows next time.
+            if (SelectedOwner?.OwnerId != null)
             {
                 ReceiptKardexCondition.OwnerId = (int)SelectedOwner.OwnerId;
+            }
+            else
+            {
+                ReceiptKardexCondition.OwnerId = owners.First(o => o.OwnerId != null).OwnerId.Value;
             }
             ReceiptKardexRep.page = 1;
             await Navigation.PopAsync();

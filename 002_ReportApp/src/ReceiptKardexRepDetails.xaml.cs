@@ -12,16 +12,14 @@ namespace ReportApp
 	public partial class ReceiptKardexRepDetails : ContentPage
 	{
 		/// <summary>
-		/// Static, so it holds the record last passed to any instance, and sharing on every page
-		/// reads this rather than BindingContext.
+		/// This page's own record; sharing reads this rather than BindingContext.
 		/// </summary>
-		public static ReceipKardexViewModel item {get;set;}
+		public ReceipKardexViewModel item {get;set;}
 
         private ToolbarItem con;
 		public ReceiptKardexRepDetails()
 		{
-			// Leaves item unchanged, so sharing from this page sends the previously set record, or
-			// throws if none was ever set.
+			// Leaves item unset, so sharing from this page throws.
 			InitializeComponent();
 		}
 		public ReceiptKardexRepDetails(ReceipKardexViewModel target)

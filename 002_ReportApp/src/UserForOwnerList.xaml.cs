@@ -75,7 +75,7 @@ namespace ReportApp
                     userList.Add(user);
                 }
             }
-            userList.OrderByDescending(x => x.UserForOwner ? 0 : 1);
+            userList = userList.OrderByDescending(x => x.UserForOwner ? 0 : 1).ToList();
             await Navigation.PushAsync(new AddUserForOwner(userList, _ownerId));
             Ending();
         }

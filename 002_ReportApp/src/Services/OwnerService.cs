@@ -32,7 +32,7 @@ namespace ReportApp.Services
             var list = new List<OwnerViewModel>();
             if (String.IsNullOrEmpty(token) == false)
             {
-                string mydata = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Owner/SearchOwner?searchKey=" + searchKey, token);
+                string mydata = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Owner/SearchOwner?searchKey=" + System.Net.WebUtility.UrlEncode(searchKey), token);
                 if (string.IsNullOrEmpty(mydata) == false && mydata != "[]")
                 {
                     list = JsonConvert.DeserializeObject<List<OwnerViewModel>>(mydata);
@@ -90,7 +90,7 @@ namespace ReportApp.Services
                     result = JsonConvert.DeserializeObject<string>(mydata);
                 }
 
-                return mydata;
+                return result;
             }
             return result;
         }

@@ -103,7 +103,7 @@ namespace ReportApp.Services
                 string mydata = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl,
                     "api/Receipt/SearchReceiptAbstractReport?ownerId=" + ownerid + "&fromGoodsCode=" + fromGoodsCode +
                     "&tillGoodsCode=" + tillGoodsCode +
-                    "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page.ToString() + "&searchKey=" + searchKey,
+                    "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page.ToString() + "&searchKey=" + System.Net.WebUtility.UrlEncode(searchKey),
                     token);
 
                 if (string.IsNullOrEmpty(mydata) == false && mydata != "[]")
@@ -179,7 +179,7 @@ namespace ReportApp.Services
                 string mydata = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl,
                     "api/Receipt/SearchReceiptAbstractReportByDate?ownerId=" + ownerid + "&fromGoodsCode=" + fromGoodsCode +
                     "&tillGoodsCode=" + tillGoodsCode +
-                    "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page.ToString() + "&searchKey=" + searchKey,
+                    "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page.ToString() + "&searchKey=" + System.Net.WebUtility.UrlEncode(searchKey),
                     token);
 
                 if (string.IsNullOrEmpty(mydata) == false && mydata != "[]")
@@ -226,7 +226,7 @@ namespace ReportApp.Services
                 string mydata = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl,
                     "api/Receipt/SearchReceiptKardexReport?ownerId=" + ownerid + "&goodsId=" + goodsid
                     + "&tillDate=" + tillDate + "&fromDate=" + fromDate + "&page=" + page.ToString()
-                    + "&searchKey=" + searchKey,
+                    + "&searchKey=" + System.Net.WebUtility.UrlEncode(searchKey),
                     token);
 
                 if (string.IsNullOrEmpty(mydata) == false && mydata != "[]")

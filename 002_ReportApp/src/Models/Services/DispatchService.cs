@@ -128,8 +128,8 @@ namespace ReportApp.Models.Services
         }
 
         /// <summary>
-        /// searchKey goes into the URL as is, so characters such as '&amp;' or spaces change the
-        /// query unless the caller encodes them.
+        /// searchKey is URL-encoded, so characters such as '&amp;' or spaces reach the server as
+        /// typed.
         /// </summary>
         public async Task<List<GoodsReportViewModel>> SearchDispatchAbstractRepByDate(int? ownerid, string fromGoodsCode, string tillGoodsCode, string tillDate, string fromDate, int page, string searchKey)
         {
@@ -137,7 +137,7 @@ namespace ReportApp.Models.Services
             var dispatchAbstract = new List<GoodsReportViewModel>();
             if (!String.IsNullOrEmpty(token))
             {
-                var data = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Dispatch/SearchDispatchAbstractReportByDate?ownerId=" + ownerid + "&fromGoodsCode=" + fromGoodsCode + "&tillGoodsCode=" + tillGoodsCode + "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page + "&searchKey=" + searchKey, token);
+                var data = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Dispatch/SearchDispatchAbstractReportByDate?ownerId=" + ownerid + "&fromGoodsCode=" + fromGoodsCode + "&tillGoodsCode=" + tillGoodsCode + "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page + "&searchKey=" + System.Net.WebUtility.UrlEncode(searchKey), token);
                 if (!String.IsNullOrEmpty(data) && data != "[]")
                 {
                     dispatchAbstract = JsonConvert.DeserializeObject<List<GoodsReportViewModel>>(data);
@@ -200,7 +200,7 @@ namespace ReportApp.Models.Services
             var DispatchKardex = new List<DispatchKardexViewModel>();
             if (!String.IsNullOrEmpty(token))
             {
-                var data = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Dispatch/SearchDispatchKardexReport?ownerId=" + ownerid + "&goodsId=" + goodsid + "&tillDate=" + tillDate + "&fromDate=" + fromDate + "&page=" + page + "&searchKey=" + searchKey, token);
+                var data = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Dispatch/SearchDispatchKardexReport?ownerId=" + ownerid + "&goodsId=" + goodsid + "&tillDate=" + tillDate + "&fromDate=" + fromDate + "&page=" + page + "&searchKey=" + System.Net.WebUtility.UrlEncode(searchKey), token);
                 if (!String.IsNullOrEmpty(data) && data != "[]")
                 {
                     DispatchKardex = JsonConvert.DeserializeObject<List<DispatchKardexViewModel>>(data);
@@ -233,7 +233,7 @@ namespace ReportApp.Models.Services
             var DispatchAbstract = new List<GoodsReportViewModel>();
             if (!String.IsNullOrEmpty(token))
             {
-                var data = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Dispatch/SearchDispatchAbstractReport?ownerId=" + ownerId + "&fromGoodsCode=" + fromGoodsCode + "&tillGoodsCode=" + tillGoodsCode + "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page + "&searchKey=" + searchKey, token);
+                var data = await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Dispatch/SearchDispatchAbstractReport?ownerId=" + ownerId + "&fromGoodsCode=" + fromGoodsCode + "&tillGoodsCode=" + tillGoodsCode + "&fromDate=" + fromDate + "&tillDate=" + tillDate + "&page=" + page + "&searchKey=" + System.Net.WebUtility.UrlEncode(searchKey), token);
                 if (!String.IsNullOrEmpty(data) && data != "[]")
                 {
                     DispatchAbstract = JsonConvert.DeserializeObject<List<GoodsReportViewModel>>(data);
