@@ -52,8 +52,9 @@ namespace ReportApp
                 Progresss.IsVisible = false;
                 return;
             }
-            // Not awaited; polling starts right after the request is sent.
-            service.GetCSDataFromRemot(applId.Value);
+            // Polling starts once the server has taken the request, so the first poll does not read
+            // the last pull's result.
+            await service.GetCSDataFromRemot(applId.Value);
             var result = "";
             bool failed = false;
 

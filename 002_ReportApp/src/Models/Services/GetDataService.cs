@@ -9,15 +9,15 @@ namespace ReportApp.Models.Services
     public class GetDataService
     {
         /// <summary>
-        /// The request is started but not awaited, so this task completes before the reply and any
-        /// failure in the call goes unobserved.
+        /// Completes when the server has taken the request, so progress read after it belongs to
+        /// this pull.
         /// </summary>
         public async Task GetCSDataFromRemot(int appId)
         {
             string token = AccountService.Token;
             if (!String.IsNullOrEmpty(token))
             {
-                JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Account/GetCSData?appId=" + appId, token);
+                await JsonMethods.SendAuthHeaderAndGetData(AccountService.baseUrl, "api/Account/GetCSData?appId=" + appId, token);
             }
         }
 
