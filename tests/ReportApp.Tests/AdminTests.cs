@@ -1,4 +1,11 @@
+using System;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading;
+using System.Threading.Tasks;
+using ReportApp.Services;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ReportApp.Tests
@@ -72,8 +79,12 @@ namespace ReportApp.Tests
         {
             AdminAfterRestart();
             Do("tap دریافت اطلاعات");
-            var pulled = Page(Do("tap btnGetDataNoew"));
-            Assert.Contains("عملیات با موفقیت انجام شد", pulled);
+            var pulling = Task.Run(() => Do("tap btnGetDataNoew"));
+            Thread.Sleep(1500);
+            var answered = new ManualResetEventSlim();
+            Device.BeginInvokeOnMainThread(answered.Set);
+            Assert.True(answered.Wait(TimeSpan.FromSeconds(1)), "the phone's main thread is blocked while the pull waits");
+            Assert.Contains("عملیات با موفقیت انجام شد", Page(pulling.Result));
 
             var data = File.ReadAllText(api.DataFile);
             File.WriteAllText(api.DataFile, "{");
@@ -86,6 +97,25 @@ namespace ReportApp.Tests
             finally
             {
                 File.WriteAllText(api.DataFile, data);
+            }
+
+            // a pull of data with no cold-storage application leaves none for the next pull
+            File.WriteAllText(api.DataFile, data.Replace("dss.base.usergroup.coldstorage", "dss.base.usergroup.other"));
+            try
+            {
+                Assert.Contains("عملیات با موفقیت انجام شد", Page(Do("tap btnGetDataNoew")));
+                var none = Page(Do("tap btnGetDataNoew"));
+                Assert.Contains("خطا در انجام عملیات:", none);
+                Assert.Contains("[button btnGetDataNoew] شروع انجام دریافت اطلاعات\n", none);
+            }
+            finally
+            {
+                File.WriteAllText(api.DataFile, data);
+                using var http = new HttpClient();
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccountService.Token);
+                http.GetStringAsync(api.Url + "api/Account/GetCSData?appId=1").Wait();
+                while (http.GetStringAsync(api.Url + "api/Account/GetProgressValue").Result != "\"100\"")
+                    Thread.Sleep(100);
             }
         }
 

@@ -1,4 +1,6 @@
 using System.IO;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace ReportApp.Tests
@@ -15,8 +17,12 @@ namespace ReportApp.Tests
             Assert.StartsWith("== Login", Start());
             Assert.Contains("سردخانه نمونه", screen);
 
+            string loadingUnderAlert = "not asked";
+            MessagingCenter.Subscribe<Xamarin.Forms.Page, AlertArguments>(this, Xamarin.Forms.Page.AlertSignalName, (page, alert) => loadingUnderAlert = Acr.UserDialogs.UserDialogs.Instance.Loading);
             var wrong = SignIn("user", "wrong");
+            MessagingCenter.Unsubscribe<Xamarin.Forms.Page, AlertArguments>(this, Xamarin.Forms.Page.AlertSignalName);
             Assert.Contains("[alert] خطا: آدرس ایمیل یا کلمه عبور اشتباه است.", wrong);
+            Assert.Null(loadingUnderAlert);
             Assert.Contains("== Login\n", wrong);
 
             Do("type password user123");
@@ -54,6 +60,13 @@ namespace ReportApp.Tests
             var signedOut = Do("tap خروج");
             Assert.Contains("== Login\n", signedOut);
             Assert.False(File.Exists(api.TokenFile));
+            Do("type email user");
+            Do("type password user123");
+            menu = Menu(Do("tap ورود"));
+            Assert.Contains("[tap stack2] کاردکس ورود کالا", menu);
+            Assert.DoesNotContain("[tap stack3]", menu);
+            Assert.DoesNotContain("لیست صاحبان کالا", menu);
+            Do("tap خروج");
             Assert.StartsWith("== Login", Start());
         }
 
