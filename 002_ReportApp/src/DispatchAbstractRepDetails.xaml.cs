@@ -16,7 +16,7 @@ namespace ReportApp
         public GoodsReportViewModel item { get; set; }
 
         /// <summary>
-        /// Leaves item as an earlier page set it.
+        /// Leaves item unset.
         /// </summary>
         public DispatchAbstractRepDetails()
         {

@@ -19,8 +19,7 @@ namespace ReportApp
         /// </summary>
         public OwnerPartyOrderGoodsRemainViewModel item { get; set; }
         /// <summary>
-        /// Leaves item untouched, so sharing from a page built this way uses an earlier page's row,
-        /// or null if none was ever set.
+        /// Leaves item unset, so sharing from a page built this way has no row.
         /// </summary>
         public OwnerPartyOrderRepDetails()
         {

@@ -22,7 +22,7 @@ using ReportApp.Models;
         public GoodsReportViewModel item { get; set; }
 
         /// <summary>
-        /// Leaves BindingContext unset and item as whatever an earlier page stored.
+        /// Leaves BindingContext and item unset.
         /// </summary>
         public ReceiptAbstractRepDetails()
         {
