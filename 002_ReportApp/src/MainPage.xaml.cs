@@ -479,9 +479,10 @@ namespace ReportApp
             // The admin menus go with the admin; they are decided again when the app starts.
             ownerListMenu.IsVisible = false;
             adminPanelMenu.IsVisible = false;
-            // A fresh HomePage is made for the login page, while Detail still holds the previous
-            // one.
+            // A fresh HomePage is made for the login page and shown in Detail, so no page of the
+            // user who signed out stays open.
             homepage = new HomePage(); 
+            Detail = new NavigationPage(homepage);
             await Navigation.PushModalAsync(new Login(homepage));
         }
 

@@ -57,12 +57,14 @@ namespace ReportApp.Tests
             Assert.Contains("[tap adminPanelMenu] پنل مدیریت", menu);
             Assert.Contains("[tap stack8] خلاصه وضعیت حواله ها", menu);
 
+            Do("tap خلاصه وضعیت حواله ها");
             var signedOut = Do("tap خروج");
             Assert.Contains("== Login\n", signedOut);
             Assert.False(File.Exists(api.TokenFile));
             Do("type email user");
             Do("type password user123");
-            menu = Menu(Do("tap ورود"));
+            Assert.StartsWith("== HomePage\n", Do("tap ورود"));
+            menu = Menu(screen);
             Assert.Contains("[tap stack2] کاردکس ورود کالا", menu);
             Assert.DoesNotContain("[tap stack3]", menu);
             Assert.DoesNotContain("لیست صاحبان کالا", menu);
