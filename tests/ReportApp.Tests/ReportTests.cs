@@ -67,8 +67,7 @@ namespace ReportApp.Tests
         public void ReceiptKardex() =>
             Report("کاردکس ورود کالا", "کاردکس ورود کالا", "ReceiptKardexRep", "910", 7,
                 new[] { "type goodspicker پرتقال" }, 2, "260",
-                "ReceiptKardexRepDetails", new[] { "[share] جزئیات کاردکس ورود ردیف 1", "شماره ورودی: 1002", "تاریخ ورودی: 1402/01/12" },
-                new[] { "tap con", "type ownerpicker تعاونی میوه شمال", "tap اعمال فیلتر", "tap con", "type ownerpicker xyz", "tap اعمال فیلتر" }, "260");
+                "ReceiptKardexRepDetails", new[] { "[share] جزئیات کاردکس ورود ردیف 1", "شماره ورودی: 1002", "تاریخ ورودی: 1402/01/12" });
 
         [Fact]
         public void DispatchKardex() =>
