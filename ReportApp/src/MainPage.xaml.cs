@@ -130,42 +130,42 @@ namespace ReportApp
         {
             stack1.IsVisible = stack2.IsVisible = stack3.IsVisible = stack4.IsVisible = false;
             stack5.IsVisible = stack6.IsVisible = stack7.IsVisible = stack8.IsVisible = false;
-            if (await AccountService.CheckUserAccess(6))
+            if (await AccountService.CheckUserAccess((int) UserAccess.GoodsRemainRep))
             {
                 stack1.IsEnabled = true;
                 stack1.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(0))
+            if (await AccountService.CheckUserAccess((int) UserAccess.ReceiptKardex))
             {
                 stack2.IsEnabled = true;
                 stack2.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(1))
+            if (await AccountService.CheckUserAccess((int) UserAccess.DispatchKardex))
             {
                 stack3.IsEnabled = true;
                 stack3.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(2))
+            if (await AccountService.CheckUserAccess((int) UserAccess.ReceiptAbstract))
             {
                 stack4.IsEnabled = true;
                 stack4.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(3))
+            if (await AccountService.CheckUserAccess((int) UserAccess.DispatchAbstract))
             {
                 stack5.IsEnabled = true;
                 stack5.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(4))
+            if (await AccountService.CheckUserAccess((int) UserAccess.ReceiptByDate))
             {
                 stack6.IsEnabled = true;
                 stack6.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(5))
+            if (await AccountService.CheckUserAccess((int) UserAccess.DispatchByDate))
             {
                 stack7.IsEnabled = true;
                 stack7.IsVisible = true;
             }
-            if (await AccountService.CheckUserAccess(7))
+            if (await AccountService.CheckUserAccess((int) UserAccess.OwnerPartyOrder))
             {
                 stack8.IsEnabled = true;
                 stack8.IsVisible = true;
@@ -567,35 +567,35 @@ namespace ReportApp
         /// </summary>
         public async Task GetUserAccessForHome()
         {
-            if (await AccountService.CheckUserAccess(6))
+            if (await AccountService.CheckUserAccess((int) UserAccess.GoodsRemainRep))
             {
                 menu1 = true;
             }
-            if (await AccountService.CheckUserAccess(0))
+            if (await AccountService.CheckUserAccess((int) UserAccess.ReceiptKardex))
             {
                 menu2 = true;
             }
-            if (await AccountService.CheckUserAccess(1))
+            if (await AccountService.CheckUserAccess((int) UserAccess.DispatchKardex))
             {
                 menu3 = true;
             }
-            if (await AccountService.CheckUserAccess(2))
+            if (await AccountService.CheckUserAccess((int) UserAccess.ReceiptAbstract))
             {
                 menu4 = true;
             }
-            if (await AccountService.CheckUserAccess(3))
+            if (await AccountService.CheckUserAccess((int) UserAccess.DispatchAbstract))
             {
                 menu5 = true;
             }
-            if (await AccountService.CheckUserAccess(5))
+            if (await AccountService.CheckUserAccess((int) UserAccess.DispatchByDate))
             {
                 menu6 = true;
             }
-            if (await AccountService.CheckUserAccess(4))
+            if (await AccountService.CheckUserAccess((int) UserAccess.ReceiptByDate))
             {
                 menu7 = true;
             }
-            if (await AccountService.CheckUserAccess(7))
+            if (await AccountService.CheckUserAccess((int) UserAccess.OwnerPartyOrder))
             {
                 menu8 = true;
             }
