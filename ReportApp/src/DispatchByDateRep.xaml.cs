@@ -78,8 +78,7 @@ namespace ReportApp
         {
             // The till date is passed before the from date, in the order the service call takes
             // them.
-            var dataTask = new DispatchService().GetDispatchAbstractRepByDateByPage(DispatchByDateCondition.OwnerId, DispatchByDateCondition.FromGoodsCode, DispatchByDateCondition.TillGoodsCode, DispatchByDateCondition.SelectedTillDate, DispatchByDateCondition.SelectedFromDate, page);
-            var dispatchData = await dataTask;
+            var dispatchData = await new DispatchService().GetDispatchAbstractRepByDateByPage(DispatchByDateCondition.OwnerId, DispatchByDateCondition.FromGoodsCode, DispatchByDateCondition.TillGoodsCode, DispatchByDateCondition.SelectedTillDate, DispatchByDateCondition.SelectedFromDate, page);
             foreach (var item in dispatchData)
             {
                 Items.Add(item);
@@ -148,8 +147,7 @@ namespace ReportApp
         }
         private async Task LoadSumery()
         {
-            var dataTask = new DispatchService().GetDispatchAbstractRepSum(DispatchByDateCondition.OwnerId, DispatchByDateCondition.FromGoodsCode, DispatchByDateCondition.TillGoodsCode, DispatchByDateCondition.SelectedTillDate, DispatchByDateCondition.SelectedFromDate);
-            var sumData = await dataTask;
+            var sumData = await new DispatchService().GetDispatchAbstractRepSum(DispatchByDateCondition.OwnerId, DispatchByDateCondition.FromGoodsCode, DispatchByDateCondition.TillGoodsCode, DispatchByDateCondition.SelectedTillDate, DispatchByDateCondition.SelectedFromDate);
             SetReportSumery(sumData);
         }
         private void SetReportSumery(SummationReportViewModel sum)

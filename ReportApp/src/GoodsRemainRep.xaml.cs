@@ -61,7 +61,7 @@ namespace ReportApp
 			// fetched.
 			try
 			{
-				if ((object)(e.Item as GoodsReportViewModel) == (object)Items[Items.Count - 1])
+				if (e.Item as GoodsReportViewModel == Items[Items.Count - 1])
 				{
 					await LoadItems();
 				}

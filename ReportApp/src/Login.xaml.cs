@@ -91,7 +91,7 @@ namespace ReportApp
 
                 else
                 {
-                    AccountService.Token = Convert.ToString(rest.access_Token);
+                    AccountService.Token = rest.access_Token;
                     await AccountService.SaveToken();
                     MainPage.Username = await AccountService.GetUserName();
                     // The login page is closed before the menu is rebuilt, so GetUserAccessForHome

@@ -63,7 +63,7 @@ namespace ReportApp
             // references, so it needs the row object itself, not an equal copy.
             try
             {
-                if ((object)(e.Item as GoodsReportViewModel) == (object)Items[Items.Count - 1])
+                if (e.Item as GoodsReportViewModel == Items[Items.Count - 1])
                 {
                     await LoadItems();
                 }
