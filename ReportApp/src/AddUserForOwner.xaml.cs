@@ -58,7 +58,7 @@ namespace ReportApp
             {
                 // IsToggled binds two-way, so UserForOwner holds the switches' state; with none
                 // on, an empty id list is still sent.
-                var users2 = users.Where(u => u.UserForOwner == true).ToList();
+                var selectedUsers = users.Where(u => u.UserForOwner == true).ToList();
 
                 var owneruser = new OwnerUserViewModel
                 {
@@ -66,13 +66,13 @@ namespace ReportApp
                     UserID = new List<int>(),
                 };
 
-                foreach (var user in users2)
+                foreach (var user in selectedUsers)
                 {
                     owneruser.UserID.Add(user.UserId);
                 }
 
-                var OService = new OwnerService();
-                OService.AddUserForOwner(owneruser);
+                var ownerService = new OwnerService();
+                ownerService.AddUserForOwner(owneruser);
 
                 await DisplayAlert("هشدار", "عملیات با موفقیت انجام شد", "تایید");
                 // Set before popping so it is already true when the previous page reappears.

@@ -38,9 +38,9 @@ namespace ReportApp
         {
             Waiting(false);
 
-            var note = e.Item as DispatchKardexViewModel;
+            var item = e.Item as DispatchKardexViewModel;
 
-            Navigation.PushAsync(new DispatchKardexRepDetails(note));
+            Navigation.PushAsync(new DispatchKardexRepDetails(item));
 
             Ending();
         }

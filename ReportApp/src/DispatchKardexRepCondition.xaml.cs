@@ -47,20 +47,20 @@ namespace ReportApp
             // Both pickers are matched by exact name after FixText; text that matches no list
             // entry leaves the selection null. The report then runs on every goods, or on the
             // first owner with an id, which is what the page shows next time.
-            GoodsViewModel gslct = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).FirstOrDefault();
+            GoodsViewModel selectedGoods = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).FirstOrDefault();
 
-            var _ownrslct = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
+            var selectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
 
             DispatchKardexCondition.SelectedGoods = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).Select(g => g.GoodsId).FirstOrDefault();
             DispatchKardexCondition.SelectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).Select(o => o.OwnerId).FirstOrDefault();
             DispatchKardexCondition.SelectedFromDate = fromdatevalue;
             DispatchKardexCondition.SelectedTillDate = tilldatevalue;
-            DispatchKardexCondition.GoodsId = gslct?.GoodsId;
+            DispatchKardexCondition.GoodsId = selectedGoods?.GoodsId;
             DispatchKardexRep.GetData = true;
 
-            if (_ownrslct?.OwnerId != null)
+            if (selectedOwner?.OwnerId != null)
             {
-                DispatchKardexCondition.OwnerId = _ownrslct.OwnerId.Value;
+                DispatchKardexCondition.OwnerId = selectedOwner.OwnerId.Value;
             }
             else
             {

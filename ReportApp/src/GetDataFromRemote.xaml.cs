@@ -41,11 +41,11 @@ namespace ReportApp
 
             Progresss.Progress = 0;
 
-            var apllist = await new ApplicationService().GetApplicationList();
+            var applications = await new ApplicationService().GetApplicationList();
             // The list is null when the server gives none, and FirstOrDefault returns null when no
             // application matches the cold-storage access class; then the error is shown.
-            int? applId = apllist?.Where(a => a.AccessClass.Trim() == "dss.base.usergroup.coldstorage").FirstOrDefault()?.ApplicationId;
-            if (applId == null)
+            int? applicationId = applications?.Where(a => a.AccessClass.Trim() == "dss.base.usergroup.coldstorage").FirstOrDefault()?.ApplicationId;
+            if (applicationId == null)
             {
                 lblMsg.Text = "خطا در انجام عملیات:";
                 btnGetDataNoew.IsEnabled = true;
@@ -54,7 +54,7 @@ namespace ReportApp
             }
             // Polling starts once the server has taken the request, so the first poll does not read
             // the last pull's result.
-            await service.GetCSDataFromRemot(applId.Value);
+            await service.GetCSDataFromRemot(applicationId.Value);
             var result = "";
             bool failed = false;
 

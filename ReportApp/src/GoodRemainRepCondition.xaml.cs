@@ -45,14 +45,14 @@ namespace ReportApp
             // Matches on the exact name after Tools.FixText; typed text that equals no full name
             // yields null, so the goods id becomes null, which is also the value of the entry
             // whose GoodsId is null.
-            var selectedGoodsName = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).FirstOrDefault();
+            var selectedGoods = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).FirstOrDefault();
             var selectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
             // These ids are stored on GoodsModel, and OnAppearing reads them back from there to
             // preselect the lists.
             GoodsModel.SelectedGoods = Goods.Where(g => g.GoodsName == Tools.FixText(goodspicker.Text)).Select(g => g.GoodsId).FirstOrDefault();
             GoodsModel.SelectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).Select(o => o.OwnerId).FirstOrDefault();
             GoodsModel.SelectedTillDate = selectedTillDate;
-            GoodsModel.GoodsId = selectedGoodsName?.GoodsId;
+            GoodsModel.GoodsId = selectedGoods?.GoodsId;
             GoodsRemainRep.GetData = true;
             // With no owner match, GoodsModel.OwnerId is cleared, so the report covers every
             // owner, as the page then shows.

@@ -257,15 +257,15 @@ namespace ReportApp
 					var dispatch = new DispatchService();
 				
 					var date = await dispatch.GetMaxMinDate();
-					var codess = await dispatch.GetMaxMinGoodsCode();
+					var codes = await dispatch.GetMaxMinGoodsCode();
 
 				
 			
 
 					DispatchAbstractCondition.SelectedFromDate = date.minDate;
 					DispatchAbstractCondition.SelectedTillDate = date.maxDate;
-					DispatchAbstractCondition.FromGoodsCode = codess.minGoodsCode;
-					DispatchAbstractCondition.TillGoodsCode = codess.maxGoodsCode;
+					DispatchAbstractCondition.FromGoodsCode = codes.minGoodsCode;
+					DispatchAbstractCondition.TillGoodsCode = codes.maxGoodsCode;
 					// A null OwnerId leaves the summary unfiltered by owner.
 					DispatchAbstractCondition.OwnerId = null;
 				}
@@ -306,13 +306,13 @@ namespace ReportApp
 					var receipt = new ReceiptService();
 				
 					var date = await receipt.GetMaxMinDate();
-					var codess = await receipt.GetMaxMinGoodsCode();
+					var codes = await receipt.GetMaxMinGoodsCode();
 
 
 					ReceiptAbstractCondition.SelectedFromDate = date.minDate;
 					ReceiptAbstractCondition.SelectedTillDate = date.maxDate;
-					ReceiptAbstractCondition.FromGoodsCode = codess.minGoodsCode;
-					ReceiptAbstractCondition.TillGoodsCode = codess.maxGoodsCode;
+					ReceiptAbstractCondition.FromGoodsCode = codes.minGoodsCode;
+					ReceiptAbstractCondition.TillGoodsCode = codes.maxGoodsCode;
 					// A null OwnerId leaves the summary unfiltered by owner.
 					ReceiptAbstractCondition.OwnerId = null;
 				}

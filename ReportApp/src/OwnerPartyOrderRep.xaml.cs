@@ -49,10 +49,10 @@ namespace ReportApp
                 return;
             Waiting(true);
 
-            var items = e.Item as OwnerPartyOrderGoodsRemainViewModel;
+            var item = e.Item as OwnerPartyOrderGoodsRemainViewModel;
             try
             {
-                if (items == Items[Items.Count - 1])
+                if (item == Items[Items.Count - 1])
                 {
                     await LoadItems();
                 }

@@ -39,17 +39,17 @@ namespace ReportApp
             if (IsDisabled)
                 return;
             IsDisabled = true;
-            var departto = Tools.GenPersianDateString(tillDate.SelectedDate);
+            var tillDateText = Tools.GenPersianDateString(tillDate.SelectedDate);
 
-            var o = owners.Where(x => x.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
+            var owner = owners.Where(x => x.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
             // Looked up by exact name after FixText, so a partly typed or unmatched name leaves
             // SelectedOwner null, and OwnerId the first owner with an id, which the page then
             // shows.
             OrderModel.SelectedOwner = owners.Where(x => x.Name == Tools.FixText(ownerpicker.Text)).Select(x => x.OwnerId).FirstOrDefault();
-            OrderModel.SelectedTillDate = departto;
+            OrderModel.SelectedTillDate = tillDateText;
             OwnerPartyOrderRep.GetData = true;
-            if (o?.OwnerId != null)
-                OrderModel.OwnerId = o.OwnerId.Value;
+            if (owner?.OwnerId != null)
+                OrderModel.OwnerId = owner.OwnerId.Value;
             else
                 OrderModel.OwnerId = owners.First(x => x.OwnerId != null).OwnerId.Value;
 

@@ -78,10 +78,10 @@ namespace ReportApp
         async Task LoadItems()
         {
             ReceiptService receiptService = new ReceiptService();
-            List<GoodsReportViewModel> s = await receiptService.GetReceiptAbstractRepByPage(
+            List<GoodsReportViewModel> goods = await receiptService.GetReceiptAbstractRepByPage(
             ReceiptAbstractCondition.OwnerId, ReceiptAbstractCondition.FromGoodsCode,
             ReceiptAbstractCondition.TillGoodsCode, ReceiptAbstractCondition.SelectedFromDate, ReceiptAbstractCondition.SelectedTillDate, page);
-            foreach (var g in s)
+            foreach (var g in goods)
                 Items.Add(g);
             // Clearing and reassigning ItemsSource makes the list rebind to the grown collection.
             replist.ItemsSource = null;

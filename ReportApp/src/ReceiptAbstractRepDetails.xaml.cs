@@ -4,7 +4,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using SM = Xamarin.Essentials.MainThread;
 
 
 using Plugin.Share;

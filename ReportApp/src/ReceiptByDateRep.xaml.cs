@@ -79,12 +79,12 @@ namespace ReportApp
 
         private async Task LoadItems()
         {
-            var goodss = await new ReceiptService().GetReceiptAbstractRepByDateByPage(ReceiptByDateCondition.OwnerId,
+            var goods = await new ReceiptService().GetReceiptAbstractRepByDateByPage(ReceiptByDateCondition.OwnerId,
                                                                                     ReceiptByDateCondition.FromGoodsCode,
                                                                                     ReceiptByDateCondition.TillGoodsCode,
                                                                                     ReceiptByDateCondition.SelectedFromDate,
                                                                                     ReceiptByDateCondition.SelectedTillDate, page);
-            foreach (var g in goodss)
+            foreach (var g in goods)
                 Items.Add(g);
             // Nulling ItemsSource first makes the ListView rebind to the same collection instance.
             this.replist.ItemsSource = null;

@@ -52,11 +52,11 @@ namespace ReportApp
             if (IsDisabled)
                 return;
             IsDisabled = true;
-            var fd = Tools.GenPersianDateString(fromDate.SelectedDate);
-            var td = Tools.GenPersianDateString(tillDate.SelectedDate);
-            var good1  = goods.Where(g => g.GoodsName == Tools.FixText(fromgoodpicker.Text)).FirstOrDefault();
-            var good2 = goods.Where(g => g.GoodsName == Tools.FixText(tillgoodpicker.Text)).FirstOrDefault();
-            var own = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
+            var fromDateText = Tools.GenPersianDateString(fromDate.SelectedDate);
+            var tillDateText = Tools.GenPersianDateString(tillDate.SelectedDate);
+            var fromGoods = goods.Where(g => g.GoodsName == Tools.FixText(fromgoodpicker.Text)).FirstOrDefault();
+            var tillGoods = goods.Where(g => g.GoodsName == Tools.FixText(tillgoodpicker.Text)).FirstOrDefault();
+            var owner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).FirstOrDefault();
 
             // Ids are stored separately from the codes so OnAppearing can restore the chosen goods
             // and owner by id when the page is opened again.
@@ -64,20 +64,20 @@ namespace ReportApp
             ReceiptByDateCondition.SelectedTillGoods = goods.Where(g => g.GoodsName == Tools.FixText(tillgoodpicker.Text)).Select(g => g.GoodsId).FirstOrDefault();
             ReceiptByDateCondition.SelectedOwner = owners.Where(o => o.Name == Tools.FixText(ownerpicker.Text)).Select(o => o.OwnerId).FirstOrDefault();
 
-            ReceiptByDateCondition.SelectedFromDate = fd;
-            ReceiptByDateCondition.SelectedTillDate = td;
-            // good1 and good2 come from the same name match as the ids above, so an unmatched or
-            // edited name leaves them null and that end of the code range open.
-            ReceiptByDateCondition.FromGoodsCode = good1?.GoodsCode;
-            ReceiptByDateCondition.TillGoodsCode = good2?.GoodsCode;
+            ReceiptByDateCondition.SelectedFromDate = fromDateText;
+            ReceiptByDateCondition.SelectedTillDate = tillDateText;
+            // fromGoods and tillGoods come from the same name match as the ids above, so an
+            // unmatched or edited name leaves them null and that end of the code range open.
+            ReceiptByDateCondition.FromGoodsCode = fromGoods?.GoodsCode;
+            ReceiptByDateCondition.TillGoodsCode = tillGoods?.GoodsCode;
             // GetData and page = 1 make the report page reload from its first page once this page
             // is popped.
             ReceiptByDateRep.GetData = true;
 
             // OwnerId is cleared when no owner name matches, so the report covers every owner, as
             // the page then shows.
-            if (own != null)
-                ReceiptByDateCondition.OwnerId = own.OwnerId;
+            if (owner != null)
+                ReceiptByDateCondition.OwnerId = owner.OwnerId;
             else
                 ReceiptByDateCondition.OwnerId = null;
 

@@ -26,12 +26,12 @@ namespace ReportApp
 
 		private void ShareDetails_Clicked(object sender, EventArgs e)
 		{
-			var shareClever = Plugin.Share.CrossShare.Current;
-			var shareCleverMsg = new Plugin.Share.Abstractions.ShareMessage();
-			shareCleverMsg.Title = "جزئیات تاریخ " + item.ReceiptDate;
+			var share = Plugin.Share.CrossShare.Current;
+			var message = new Plugin.Share.Abstractions.ShareMessage();
+			message.Title = "جزئیات تاریخ " + item.ReceiptDate;
 			// Row and GoodsCode appear only in the shared text, and net weight precedes gross
 			// here, the reverse of the page.
-			shareCleverMsg.Text = "جزئیات گزارش خلاصه ورود کالا بر اساس تاریخ" +
+			message.Text = "جزئیات گزارش خلاصه ورود کالا بر اساس تاریخ" +
 				"\nردیف:" + item.Row.ToString() +
 			"\nعنوان صاحب کالا:" + item.OwnerName +
 			"\nعنوان کالا: " + item.GoodsName +
@@ -43,8 +43,8 @@ namespace ReportApp
 			"\nوزن خالص: " + item.FixedNetWeight.ToString() +" کیلوگرم" +
 			"\nوزن ناخالص: " + item.FixedGrossWeight.ToString() + " کیلوگرم";
 			// Only title and text are shared.
-			shareCleverMsg.Url = null;
-			shareClever.Share(shareCleverMsg);
+			message.Url = null;
+			share.Share(message);
 
 		}
 	}

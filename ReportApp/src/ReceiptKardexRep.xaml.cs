@@ -39,8 +39,8 @@ namespace ReportApp
         void ListView_OnItemTapped(object sender, ItemTappedEventArgs e)
         {
             Waiting(false);
-            var c = e.Item as ReceipKardexViewModel;
-            this.Navigation.PushAsync(new ReceiptKardexRepDetails(c));
+            var item = e.Item as ReceipKardexViewModel;
+            this.Navigation.PushAsync(new ReceiptKardexRepDetails(item));
             Ending();
         }
         private void SetCondition_onClicked(object sender, EventArgs e)

@@ -121,10 +121,10 @@ namespace ReportApp
 
 		private void ShareDetails_Clicked(object sender, EventArgs e)
 		{
-			Plugin.Share.Abstractions.IShare p = Plugin.Share.CrossShare.Current;
-			var b = new Plugin.Share.Abstractions.ShareMessage();
-			b.Title = "جزئیات کاردکس ورود ردیف " + item.Row.ToString();
-			b.Text = "جزئیات گزارش کاردکس ورود کالا" +
+			Plugin.Share.Abstractions.IShare share = Plugin.Share.CrossShare.Current;
+			var message = new Plugin.Share.Abstractions.ShareMessage();
+			message.Title = "جزئیات کاردکس ورود ردیف " + item.Row.ToString();
+			message.Text = "جزئیات گزارش کاردکس ورود کالا" +
 				"\nردیف:" + item.Row.ToString() +
 				"\nعنوان صاحب کالا:" + item.OwnerName +
 				"\nشماره ورودی: " + item.ReceiptNo.ToString() +
@@ -143,8 +143,8 @@ namespace ReportApp
 				"\nوزن خالص: " + item.FixedNetWeight + " کیلوگرم" +
 				"\nوزن ناخالص: " + item.FixedGrossWeight + " کیلوگرم";
 			// No link is attached, so only the title and text are shared.
-			b.Url = null;
-			p.Share(b);
+			message.Url = null;
+			share.Share(message);
 		}
 	}
 }
