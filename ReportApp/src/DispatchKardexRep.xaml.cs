@@ -80,7 +80,7 @@ namespace ReportApp
 
         private async Task LoadItems()
         {
-            var repLoad = await new DispatchService().GetDispatchKardexRepAsync(DispatchKardexCondition.OwnerId, DispatchKardexCondition.GoodsId, DispatchKardexCondition.SelectedTillDate, DispatchKardexCondition.SelectedFromDate, page);
+            var repLoad = await new DispatchService().GetDispatchKardexRepByPage(DispatchKardexCondition.OwnerId, DispatchKardexCondition.GoodsId, DispatchKardexCondition.SelectedTillDate, DispatchKardexCondition.SelectedFromDate, page);
 
             foreach (var res in repLoad)
             {

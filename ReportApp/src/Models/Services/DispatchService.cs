@@ -176,7 +176,7 @@ namespace ReportApp.Models.Services
         /// <summary>
         /// Paged variant of GetDispatchKardexRep; goodsid is nullable while ownerid is required.
         /// </summary>
-        public async Task<List<DispatchKardexViewModel>> GetDispatchKardexRepAsync(int ownerid, int? goodsid, string tillDate, string fromDate, int page)
+        public async Task<List<DispatchKardexViewModel>> GetDispatchKardexRepByPage(int ownerid, int? goodsid, string tillDate, string fromDate, int page)
         {
             string token = AccountService.Token;
             var DispatchKardex = new List<DispatchKardexViewModel>();
