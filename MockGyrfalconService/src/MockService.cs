@@ -37,9 +37,9 @@ namespace MockGyrfalconService
 
         public List<DataFormat> GetActivityGrouped(DateTime startTime, DateTime endTime)
         {
-            List<DataFormat> og = GetActivityDetails(startTime, endTime);
+            List<DataFormat> details = GetActivityDetails(startTime, endTime);
             Dictionary<String, DataFormat> dicts = new Dictionary<string, DataFormat>();
-            foreach (DataFormat df in og)
+            foreach (DataFormat df in details)
                 if (dicts.ContainsKey(df.Activity))
                     dicts[df.Activity].TimeSpent = dicts[df.Activity].TimeSpent + df.TimeSpent;
                 else
